@@ -1,0 +1,58 @@
+using System.IO;
+using WelveRa.DataModel;
+
+namespace WelveRa.Services.Data {
+    /// <summary>
+    /// Builds cache paths from Locations.GetCacheDirectory() and manifest paths; every path getter
+    /// also creates its folder, so callers can write to it at once.
+    /// </summary>
+    public static class CachePaths {
+
+        public static string GetCaseDirectoryPath(ICase @case) {
+            return GetCaseDirectoryPath(@case.GetManifest());
+        }
+
+        public static string GetCaseDirectoryPath(CaseManifest manifest) {
+            // Plain concatenation, not Path.Combine, so manifest.Path must carry its own leading
+            // separator or the folder name fuses with the cache root.
+            string casePath = Locations.GetCacheDirectory() + manifest.Path;
+
+            // CreateDirectory does nothing if the folder exists, so repeated calls are harmless,
+            // but each lookup touches the disk.
+            System.IO.Directory.CreateDirectory(casePath);
+
+            return casePath;
+        }
+
+        public static string GetCategoryDirectoryPath(ICategory category) {
+            return GetCategoryDirectoryPath(category.GetManifest());
+        }
+
+        public static string GetCategoryDirectoryPath(CategoryManifest category) {
+            var manifest = category;
+            string categoryPath = Locations.GetCacheDirectory() + manifest.Path;
+
+            System.IO.Directory.CreateDirectory(categoryPath);
+
+            return categoryPath;
+        }
+
+        public static string GetThumbnailFilePath(ICategory category) {
+            string categoryDir = GetCategoryDirectoryPath(category);
+
+            // Thumbnails for categories and cases share one file name, kept apart only by their
+            // folders.
+            string thumbnailPath = Path.Combine(categoryDir, "Thumbnail.jpg");
+
+            return thumbnailPath;
+        }
+
+        public static string GetThumbnailFilePath(ICase @case) {
+            string caseDir = GetCaseDirectoryPath(@case);
+
+            string thumbnailPath = Path.Combine(caseDir, "Thumbnail.jpg");
+
+            return thumbnailPath;
+        }
+    }
+}
