@@ -16,6 +16,7 @@ using UnityEngine.UI;
 
 namespace WelveRa.Backend {
     public static class DownloadUtil {
+        public static string ConnectivityCheckUrl = "http://www.google.com";
         public static byte[] ReadStream(Stream responseStream) {
             // Copies in 16 KB chunks until Read returns 0; the stream is read to its end but not
             // closed here.
@@ -134,7 +135,7 @@ namespace WelveRa.Backend {
         public static bool CheckInternetConnection() {
             try {
                 using (var client = new WebClient()) {
-                    using (var stream = client.OpenRead("http://www.google.com")) {
+                    using (var stream = client.OpenRead(ConnectivityCheckUrl)) {
                         return true;
                     }
                 }

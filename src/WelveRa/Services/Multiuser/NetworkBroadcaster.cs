@@ -10,6 +10,7 @@ namespace WelveRa.Services.Multiuser
     public class NetworkBroadcaster
     {
         private const int _broadcastPort = 8888;
+        public static string BroadcastAddress = "255.255.255.255";
         private readonly Socket _socket;
         private byte[] _fixedValuesBytes;
         private byte[] _broadcastBuffer;
@@ -50,7 +51,7 @@ namespace WelveRa.Services.Multiuser
         {
             FillBroadcastBuffer(caseName, userName, position,rotation, pointerState);
 
-            var broadcastAddress = IPAddress.Parse("255.255.255.255");
+            var broadcastAddress = IPAddress.Parse(BroadcastAddress);
             var endPoint = new IPEndPoint(broadcastAddress, _broadcastPort);
             
             try

@@ -306,7 +306,7 @@ namespace WelveRa.UI.CaseView
                     _selectedCase.GetManifest().HasAccess = false;
                     _selectedCase.Button.SetCase(_selectedCase, OnOpenAccessDeniedCase, OnDeleteCase);
                     break;
-                case ErrorMessage.ErrorType.LoginFailed:
+                case ErrorMessage.ErrorType.TokenExpired:
                     _userInterface.ReturnToLoginScreen(true,"Login expired.\nPlease log in again.");
                     break;
                 case ErrorMessage.ErrorType.NoResponse:

@@ -66,7 +66,7 @@ namespace WelveRa.UI.CategoryView
         {
             switch (errorMessage.Type)
             {
-                case ErrorMessage.ErrorType.LoginFailed:
+                case ErrorMessage.ErrorType.TokenExpired:
                     _userInterface.ReturnToLoginScreen(true,"Login expired.\nPlease log in again.");
                     break;
                 case ErrorMessage.ErrorType.NoResponse:

@@ -1,0 +1,24 @@
+// Stand-in for Amazon.Runtime.AmazonServiceResult (AWS SDK for Unity): Response is null when Exception is set.
+using System;
+
+namespace Amazon.Runtime
+{
+    public class AmazonServiceResult<TRequest, TResponse>
+    {
+        public AmazonServiceResult(TRequest request, TResponse response, Exception exception, object state)
+        {
+            Request = request;
+            Response = response;
+            Exception = exception;
+            this.state = state;
+        }
+
+        public TRequest Request { get; }
+
+        public TResponse Response { get; }
+
+        public Exception Exception { get; }
+
+        public object state { get; }
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for UnityEngine.Time (Unity engine): simulated time advanced by Host frames.
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public static float deltaTime => Host.FrameTime;
+
+        public static float time => (float)Engine.Time;
+    }
+}

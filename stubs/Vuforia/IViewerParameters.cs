@@ -1,0 +1,8 @@
+// Stand-in for Vuforia.IViewerParameters (Vuforia AR SDK).
+namespace Vuforia
+{
+    public interface IViewerParameters
+    {
+        string GetName();
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for Vuforia.ImageTargetBehaviour (Vuforia AR SDK).
+namespace Vuforia
+{
+    public class ImageTargetBehaviour : TrackableBehaviour
+    {
+        private void Awake() => VuforiaHost.ImageTargets.Add(this);
+    }
+}
