@@ -14,11 +14,11 @@ namespace Example
     {
         public string S3Url = "http://127.0.0.1:4568";
         public string ConnectivityUrl;
-        public string AccessUrl = "http://127.0.0.1:5080/";
+        public string AccessUrl = "http://127.0.0.1:5081/";
         public string BroadcastAddress = "127.0.0.1";
         public string SmtpHost = "127.0.0.1";
         public int SmtpPort = 2525;
-        public string GuestPassword = "guest";
+        public string GuestPassword = "guest-password";
         public string DataPath = Path.Combine(Path.GetTempPath(), "welvera");
         public string StreamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
         public string DeviceModel = "Example Phone";
@@ -26,6 +26,8 @@ namespace Example
         public int ScreenWidth = 1080;
         public int ScreenHeight = 1920;
         public float ScreenDpi = 400;
+        public float Latitude;
+        public float Longitude;
 
         public static AppSettings FromEnvironment()
         {
@@ -37,6 +39,7 @@ namespace Example
             s.SmtpHost = Env("WELVERA_SMTP_HOST", s.SmtpHost);
             s.SmtpPort = int.Parse(Env("WELVERA_SMTP_PORT", s.SmtpPort.ToString()));
             s.DataPath = Env("WELVERA_DATA", s.DataPath);
+            s.DeviceModel = Env("WELVERA_DEVICE", s.DeviceModel);
             return s;
         }
 
@@ -61,6 +64,7 @@ namespace Example
             Host.ScreenWidth = ScreenWidth;
             Host.ScreenHeight = ScreenHeight;
             Host.ScreenDpi = ScreenDpi;
+            Host.SetLocation(Latitude, Longitude);
         }
     }
 }

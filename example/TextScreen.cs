@@ -1,12 +1,13 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
+using Stopwatch = System.Diagnostics.Stopwatch;
 using System.Globalization;
 using System.Linq;
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
 using Vuforia;
+using WelveRa.Services.MixedReality;
 using Object = UnityEngine.Object;
 
 namespace Example
@@ -88,11 +89,11 @@ namespace Example
                         throw new InvalidOperationException(arg + " is not interactable");
                     }
 
-                    button.onClick.Invoke();
+                    Raise(button.onClick.Invoke);
                     break;
                 case "toggle":
                     var toggle = Find<Toggle>(arg);
-                    toggle.isOn = !toggle.isOn;
+                    Raise(() => toggle.isOn = !toggle.isOn);
                     break;
                 case "type":
                     Find<InputField>(arg).text = parts.Length > 2 ? parts[2] : "";
@@ -107,11 +108,14 @@ namespace Example
                 case "hold":
                     Hold(arg == null ? 1f : Number(arg));
                     break;
+                case "gps":
+                    Host.SetLocation(Number(arg), Number(parts[2]));
+                    break;
                 case "key":
                     Host.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true));
                     break;
                 case "marker":
-                    VuforiaHost.SeeCloudTarget("{\"Path\":" + System.Text.Json.JsonSerializer.Serialize(arg) + "}");
+                    VuforiaHost.SeeCloudTarget("{\"Path\":" + System.Text.Json.JsonSerializer.Serialize(command.Substring(6).Trim()) + "}");
                     break;
                 case "track":
                     VuforiaHost.SetTrackableStatus(arg == "found" ? TrackableBehaviour.Status.TRACKED : TrackableBehaviour.Status.NOT_FOUND);
@@ -130,6 +134,21 @@ namespace Example
                     break;
                 default:
                     throw new ArgumentException("unknown command: " + parts[0]);
+            }
+        }
+
+        /// <summary>
+        /// Like Unity's event system, logs what a listener throws and goes on.
+        /// </summary>
+        private static void Raise(Action action)
+        {
+            try
+            {
+                action();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e.GetBaseException());
             }
         }
 
@@ -215,13 +234,15 @@ namespace Example
             foreach (var item in Visible())
             {
                 var c = item.Value;
-                if (c is Text label)
+                if (c is Text t)
                 {
-                    text.AppendLine("text " + item.Key + ": " + label.text.Replace("\n", " / "));
+                    text.AppendLine("text " + item.Key + ": " + t.text.Replace("\n", " / "));
                 }
                 else if (c is Button button)
                 {
-                    text.AppendLine("button " + item.Key + (button.interactable ? "" : " (disabled)"));
+                    var label = button.GetComponentInChildren<Text>();
+                    text.AppendLine("button " + item.Key + (button.interactable ? "" : " (disabled)") +
+                                    (label == null || label.text == "" ? "" : " \"" + label.text.Replace("\n", " / ") + "\""));
                 }
                 else if (c is Toggle toggle)
                 {
@@ -254,7 +275,14 @@ namespace Example
         public List<KeyValuePair<string, Component>> Visible()
         {
             var found = new List<KeyValuePair<string, Component>>();
-            foreach (var root in AppScenes.Roots)
+            var roots = AppScenes.Roots.ToList();
+            var marker = Object.FindObjectOfType<UniversalMarkerObject>();
+            if (marker != null && marker.RequestActiveModel(out var model))
+            {
+                roots.Add(model);
+            }
+
+            foreach (var root in roots)
             {
                 if (root != null && root.activeSelf)
                 {

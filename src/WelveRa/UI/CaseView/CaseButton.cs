@@ -95,7 +95,7 @@ namespace WelveRa.UI.CaseView
 		
 		private void GetDownloadProgressBar()
 		{
-			_progressBarImage = _downloader.GetComponentInChildren<Image>();
+			_progressBarImage = _downloader.GetComponentInChildren<Image>(true);
 		}
 
 		private void InitializeImage()
