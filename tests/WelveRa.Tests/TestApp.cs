@@ -55,8 +55,12 @@ namespace WelveRa.Tests
             var port = FreePort();
             S3Url = "http://127.0.0.1:" + port;
             var data = Directory.CreateTempSubdirectory("s3").FullName;
-            _s3 = Process.Start(new ProcessStartInfo(Path.Combine(Root, "stubs/node_modules/.bin/s3rver"),
-                $"-d {data} -a 127.0.0.1 -p {port} -s") { RedirectStandardOutput = true, RedirectStandardError = true });
+            // The shell ends s3rver when this process goes away and its standard input closes.
+            var start = new ProcessStartInfo("sh") { RedirectStandardInput = true, RedirectStandardOutput = true };
+            foreach (var argument in new[] { "-c", "\"$0\" \"$@\" & read _; kill $!", Path.Combine(Root, "stubs/node_modules/.bin/s3rver"),
+                "-d", data, "-a", "127.0.0.1", "-p", port.ToString(), "-s" })
+                start.ArgumentList.Add(argument);
+            _s3 = Process.Start(start);
             var deadline = DateTime.Now.AddSeconds(20);
             while (Node($"stubs/seed-bucket.mjs {S3Url}") != 0)
             {

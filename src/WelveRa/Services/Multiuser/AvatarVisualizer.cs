@@ -109,6 +109,7 @@ namespace WelveRa.Services.Multiuser
             ExplorationCamera.ResetTransform();
 
             _localAvatar = null;
+            _avatarParent.SetActive(false);
             UnityEngine.Object.Destroy(_avatarParent);
         }
 
