@@ -46,6 +46,7 @@ namespace WelveRa.Services
 			AccessCategoryManifests.Clear();
 			Cases.Clear();
 			CaseAccess.Clear();
+			_caseListsToDownload = 0;
 
 			_onUserAccessManifestsError = OnUserAccessManifestsError;
 			_onUserAccessManifestsReady = OnUserAccessManifestsReady;
