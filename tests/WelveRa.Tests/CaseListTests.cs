@@ -29,7 +29,7 @@ namespace WelveRa.Tests
                 Cache(app, "Water", "Harbour");
                 var lake = Cache(app, "Water", "Lake", copyOf: "Harbour");
                 app.LogIn();
-                var cases = app.Run("tap CategoryButton#4", "CaseButton");
+                var cases = app.Run("tap CategoryButton#6", "CaseButton");
                 const string expected =
                     "button CaseButton#1 \"Harbour\"\ntext CaseName#1: Harbour\ntext Description#1: Harbour front with a new pier and promenade.\n" +
                     "button Delete#1\ntext Cached#1: Cached\ntext AR#1: AR\ntext VR#1: VR\ntext 360#1: 360\n" +
@@ -44,11 +44,11 @@ namespace WelveRa.Tests
                 // Thumbnails from the cache (Harbour, Lake) and the backend (Reservoir).
                 Assert.All(TestApp.Find<CaseView>().GetComponentsInChildren<CaseButton>(), b => Assert.NotNull(b.GetComponent<Image>().sprite));
 
-                Assert.Contains("button CategoryButton#4 \"Water\"", app.Run("tap Back"));
+                Assert.Contains("button CategoryButton#6 \"Water\"", app.Run("tap Back"));
                 // The same category with the same token is rebuilt from the last list: no access
                 // checks, no cache read.
                 Directory.Delete(lake, true);
-                var again = app.Run("tap CategoryButton#4", "CaseButton");
+                var again = app.Run("tap CategoryButton#6", "CaseButton");
                 Assert.EndsWith(expected, again);
                 Assert.DoesNotContain("not accessible", again);
             }
@@ -62,7 +62,7 @@ namespace WelveRa.Tests
                 var harbour = Cache(app, "Water", "Harbour", "2024-01-01T00:00:00Z");
                 var reservoir = Cache(app, "Water", "Reservoir", "2025-01-01T00:00:00Z");
                 app.LogIn();
-                var cases = app.Run("tap CategoryButton#4", "CaseButton");
+                var cases = app.Run("tap CategoryButton#6", "CaseButton");
                 Assert.False(Directory.Exists(harbour));
                 Assert.True(File.Exists(Path.Combine(reservoir, "Manifest.json")));
                 Assert.Contains("button CaseButton#1 \"Harbour\"\ntext CaseName#1: Harbour\ntext Description#1: Harbour front with a new pier and promenade.\ntext AR#1: AR", cases);

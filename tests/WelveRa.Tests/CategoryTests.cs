@@ -18,15 +18,15 @@ namespace WelveRa.Tests
             using (var app = new TestApp())
             {
                 var shown = app.LogIn();
-                Assert.Equal(new[] { "Building", "Energy", "Architecture and\nUrban Development", "Water" }, Column("Left"));
-                Assert.Equal(new[] { "Building", "Environment & Health", "Transport" }, Column("Right"));
+                Assert.Equal(new[] { "Building", "Environment & Health", "Transport" }, Column("Left"));
+                Assert.Equal(new[] { "Energy", "Architecture and\nUrban Development", "Water" }, Column("Right"));
                 Assert.Contains("button CategoryButton#1 \"Building\"", shown);
-                Assert.Contains("button CategoryButton#4 \"Water\"", shown);
-                Assert.Equal(5, shown.Split('\n').Count(l => l.StartsWith("button CategoryButton") && l.Contains("(disabled)")));
+                Assert.Contains("button CategoryButton#6 \"Water\"", shown);
+                Assert.Equal(4, shown.Split('\n').Count(l => l.StartsWith("button CategoryButton") && l.Contains("(disabled)")));
 
                 // Downloaded categories are cached, embedded ones are not.
                 var cache = Path.Combine(app.Settings.DataPath, "Cache", "Categories");
-                Assert.Equal(new[] { "Building", "Water" }, Directory.GetDirectories(cache).Select(Path.GetFileName).OrderBy(n => n));
+                Assert.Equal(new[] { "Buildings", "Water" }, Directory.GetDirectories(cache).Select(Path.GetFileName).OrderBy(n => n));
                 Assert.True(File.Exists(Path.Combine(cache, "Water", "Manifest.json")));
                 Assert.True(File.Exists(Path.Combine(cache, "Water", "Thumbnail.jpg")));
             }
@@ -51,10 +51,10 @@ namespace WelveRa.Tests
                     Assert.Contains("\"Transport\"", shown);
                     Assert.True(Directory.Exists(Path.Combine(cache, "Old")));
 
-                    // Online: Building unchanged, Water older in the cache, Energy now empty on the backend.
+                    // Online: Buildings unchanged, Water older in the cache, Energy now empty on the backend.
                     DownloadUtil.ConnectivityCheckUrl = Backend.Instance.S3Url;
                     var thumbnail = new Texture2D(3, 3, TextureFormat.RGBA32, false).EncodeToPNG();
-                    File.WriteAllBytes(Path.Combine(cache, "Building", "Thumbnail.jpg"), thumbnail);
+                    File.WriteAllBytes(Path.Combine(cache, "Buildings", "Thumbnail.jpg"), thumbnail);
                     File.WriteAllBytes(Path.Combine(cache, "Water", "Thumbnail.jpg"), thumbnail);
                     WriteManifest(cache, "Water", "2024-01-01T00:00:00Z", false);
                     WriteManifest(cache, "Energy", "2024-01-01T00:00:00Z", false);
@@ -67,7 +67,7 @@ namespace WelveRa.Tests
 
                     Assert.DoesNotContain("\"Old\"", shown);
                     Assert.False(Directory.Exists(Path.Combine(cache, "Old")));
-                    Assert.Equal(3, Thumbnail("Building").width);
+                    Assert.Equal(3, Thumbnail("Buildings").width);
                     Assert.Equal(1, Thumbnail("Water").width);
                     Assert.Contains("2024-05-01", File.ReadAllText(Path.Combine(cache, "Water", "Manifest.json")));
                     Assert.False(Directory.Exists(Path.Combine(cache, "Energy", "Cases")));

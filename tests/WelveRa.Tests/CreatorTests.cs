@@ -71,7 +71,7 @@ namespace WelveRa.Tests
                     Backend.Instance.Put(path + "CaseElements/NavigationElements.json", exported[4]);
                     Backend.Instance.Put(path + "CaseElements/EquirectangularElements.json", exported[5]);
                     app.LogIn();
-                    app.Run("tap CategoryButton#4", "CaseButton");
+                    app.Run("tap CategoryButton#6", "CaseButton");
                     app.Run("tap CaseButton#1");
                     app.Run("tap Download", "Downloaded");
                     // The download reads the bucket (and writes the cache); opening reads the cache.

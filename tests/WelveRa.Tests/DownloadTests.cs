@@ -49,14 +49,14 @@ namespace WelveRa.Tests
                 Assert.Contains("button Delete\ntext Downloaded: Downloaded\ntext Cached: Cached\n", done);
                 Assert.True(TestApp.Find<Image>("Progress").fillAmount >= 1f);
 
-                var folder = CaseFolder(app, "Building", "Mill");
+                var folder = CaseFolder(app, "Buildings", "Mill");
                 var model = Locations.GetPlatformDependentModelFileName();
                 foreach (var file in new[] { "Manifest.json", "Thumbnail.jpg", model, Locations.GetPlatformDependentGeoModelFileName(),
                              "LocationData.json", "CaseElements/InfoElements.json", "CaseElements/NavigationElements.json" })
                     Assert.True(File.Exists(folder + file), file);
                 var @case = (ICase) TestApp.Get(TestApp.Find<CaseButton>(), "_case");
                 var downloaded = @case.GetAssetContainer();
-                Assert.Equal(File.ReadAllBytes(Path.Combine(Backend.Root, "stubs/bucket/Categories/Building/Cases/Mill", model)), downloaded.GetMainModelBytes());
+                Assert.Equal(File.ReadAllBytes(Path.Combine(Backend.Root, "stubs/bucket/Categories/Buildings/Cases/Mill", model)), downloaded.GetMainModelBytes());
                 Assert.Contains("1 Mill Street", Content(downloaded));
 
                 Assert.Contains("text Title: Mill", app.Run("tap CaseButton", "Title: Mill"));
@@ -71,7 +71,7 @@ namespace WelveRa.Tests
             using (var app = new TestApp())
             {
                 app.LogIn();
-                app.Run("tap CategoryButton#4", "CaseButton");
+                app.Run("tap CategoryButton#6", "CaseButton");
                 app.Run("tap CaseButton#1");
                 var downloads = app.Run("tap CaseButton#2");
                 Assert.Contains("button Download#2", downloads);
@@ -103,7 +103,7 @@ namespace WelveRa.Tests
                 var harbour = CaseListTests.Cache(app, "Water", "Harbour");
                 var lake = CaseListTests.Cache(app, "Water", "Lake", copyOf: "Harbour");
                 app.LogIn();
-                app.Run("tap CategoryButton#4", "CaseButton");
+                app.Run("tap CategoryButton#6", "CaseButton");
                 var ask = app.Run("tap Delete#1");
                 Assert.Contains("text PopupText: Do you want to delete / Harbour / from your device?\nbutton PopupConfirm\nbutton PopupCancel\n", ask);
                 Assert.DoesNotContain("PopupOK", ask);
@@ -113,7 +113,7 @@ namespace WelveRa.Tests
                 app.Run("tap Delete#1");
                 Assert.Contains("text Title: Categories", app.Run("tap PopupConfirm"));
                 Assert.False(Directory.Exists(harbour));
-                var reloaded = app.Run("tap CategoryButton#4", "CaseButton");
+                var reloaded = app.Run("tap CategoryButton#6", "CaseButton");
                 Assert.Contains("text Description#1: Harbour front with a new pier and promenade.\ntext AR#1", reloaded);
 
                 // A cached case the user may no longer open offers the same deletion.
@@ -123,7 +123,7 @@ namespace WelveRa.Tests
                 Assert.False(Directory.Exists(lake));
 
                 // An embedded one only gets a notice.
-                app.Run("tap CategoryButton#4", "CaseButton");
+                app.Run("tap CategoryButton#6", "CaseButton");
                 var view = TestApp.Find<CaseView>();
                 var embedded = new Case(new CaseManifest { Name = "Lake", Path = "Categories/Water/Cases/Lake/" }, false, true);
                 typeof(CaseView).GetMethod("OnOpenAccessDeniedCase", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)

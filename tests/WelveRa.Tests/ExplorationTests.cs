@@ -18,7 +18,7 @@ namespace WelveRa.Tests
             if (logIn)
             {
                 app.LogIn();
-                app.Run("tap CategoryButton#4", "CaseButton");
+                app.Run("tap CategoryButton#6", "CaseButton");
             }
 
             app.Run("tap " + button);
@@ -125,7 +125,7 @@ namespace WelveRa.Tests
 
                 app.Run("type Password demo-password");
                 app.Run("tap LogIn", "CategoryButton");
-                app.Run("tap CategoryButton#4", "CaseButton");
+                app.Run("tap CategoryButton#6", "CaseButton");
                 // The guest may not open Reservoir.
                 access.Token = access.DefaultUserToken;
                 var denied = app.Run("tap CaseButton#2");

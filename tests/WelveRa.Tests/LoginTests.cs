@@ -82,7 +82,7 @@ namespace WelveRa.Tests
         public void AnEmptyCategoryStillLetsTheListLoadButNoCategoriesIsAnError()
         {
             const string users = "{\"Users\":[" +
-                                 "{\"Email\":\"demo.user@demo.example\",\"Password\":\"demo-password\",\"Grants\":{\"Water\":[\"Harbour\"],\"Building\":[]}}," +
+                                 "{\"Email\":\"demo.user@demo.example\",\"Password\":\"demo-password\",\"Grants\":{\"Water\":[\"Harbour\"],\"Buildings\":[]}}," +
                                  "{\"Email\":\"guest.account@demo.example\",\"Password\":\"guest-password\",\"Grants\":{\"Water\":[\"Harbour\"]}}]}";
             using (var server = AccessControlServer.FromJson(users))
             using (var app = new TestApp())
@@ -102,7 +102,7 @@ namespace WelveRa.Tests
                 app.Run("type Password demo-password");
                 shown = app.Run("tap LogIn", "CategoryButton");
                 Assert.Contains("button CategoryButton#1 (disabled) \"Building\"", shown);
-                Assert.Contains("button CategoryButton#4 \"Water\"", shown);
+                Assert.Contains("button CategoryButton#6 \"Water\"", shown);
                 Assert.Equal(2, access.AccessCategoryManifests.Count);
                 Assert.Equal("Harbour", Assert.Single(access.AccessCategoryManifests.Find(c => c.Name == "Water").Cases).Name);
             }

@@ -17,7 +17,7 @@ namespace WelveRa.Tests
         public static string OpenHarbour(TestApp app)
         {
             app.LogIn();
-            app.Run("tap CategoryButton#4", "CaseButton");
+            app.Run("tap CategoryButton#6", "CaseButton");
             app.Run("tap CaseButton#1");
             app.Run("tap Download", "Downloaded");
             return app.Run("tap CaseButton#1", "toggle AR");

@@ -31,7 +31,7 @@ namespace WelveRa.Tests
                 app.Run("type Email demo.user@demo.example");
                 app.Run("type Password demo-password");
                 var categories = app.Run("tap LogIn", "CategoryButton");
-                Assert.Contains("button CategoryButton#4 \"Water\"", categories);
+                Assert.Contains("button CategoryButton#6 \"Water\"", categories);
 
                 // Quitting destroys Main, which stops listening without an error.
                 app.Run("quit");

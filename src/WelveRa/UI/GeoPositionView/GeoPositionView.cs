@@ -29,7 +29,7 @@ namespace WelveRa.UI.GeoPositionView
 
             _locationData = activeCase.GetAssetContainer().GetLocationData();
             _addressText.text = _locationData == null ? string.Empty : _locationData.GetAddress();
-            _distanceText.text = "Locating...";
+            _distanceText.text = _locationData == null ? string.Empty : "Locating...";
 
             _locationService = ServiceLocator.GetLocationService();
             _locationService.StartService();
