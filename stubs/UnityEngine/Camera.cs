@@ -4,7 +4,6 @@ namespace UnityEngine
     public sealed class Camera : Behaviour
     {
         [SerializeField] private float _fieldOfView = 60f;
-        [SerializeField] private Color _backgroundColor;
 
         public static Camera main
         {
@@ -20,18 +19,6 @@ namespace UnityEngine
 
                 return null;
             }
-        }
-
-        public float fieldOfView
-        {
-            get => _fieldOfView;
-            set => _fieldOfView = value;
-        }
-
-        public Color backgroundColor
-        {
-            get => _backgroundColor;
-            set => _backgroundColor = value;
         }
 
         public Vector3 WorldToScreenPoint(Vector3 position)

@@ -57,7 +57,7 @@ namespace UnityEngine
         {
             foreach (RequireComponent required in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type t in new[] { required.m_Type0, required.m_Type1, required.m_Type2 })
+                foreach (Type t in new[] { required.m_Type0, required.m_Type1 })
                 {
                     if (t != null && GetComponent(t) == null)
                     {
@@ -134,19 +134,6 @@ namespace UnityEngine
                 }
             }
             return default(T);
-        }
-
-        public T[] GetComponents<T>()
-        {
-            var result = new List<T>();
-            foreach (Component c in _components)
-            {
-                if (c is T t)
-                {
-                    result.Add(t);
-                }
-            }
-            return result.ToArray();
         }
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);

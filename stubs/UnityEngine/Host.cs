@@ -83,7 +83,6 @@ namespace UnityEngine
 
         public static void SetMouse(Vector3 position, bool left, bool right)
         {
-            Input._mousePosition = position;
             Input._mouseButtons[0] = left;
             Input._mouseButtons[1] = right;
         }

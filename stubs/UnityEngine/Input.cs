@@ -6,15 +6,12 @@ namespace UnityEngine
     public static class Input
     {
         internal static Touch[] _touches = new Touch[0];
-        internal static Vector3 _mousePosition;
         internal static readonly bool[] _mouseButtons = new bool[3];
         internal static readonly Dictionary<string, float> _axes = new Dictionary<string, float>();
         internal static readonly HashSet<KeyCode> _pendingKeys = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> _keysDown = new HashSet<KeyCode>();
 
         public static int touchCount => _touches.Length;
-
-        public static Vector3 mousePosition => _mousePosition;
 
         public static LocationService location { get; } = new LocationService();
 
@@ -38,7 +35,6 @@ namespace UnityEngine
         internal static void Clear()
         {
             _touches = new Touch[0];
-            _mousePosition = Vector3.zero;
             for (int i = 0; i < _mouseButtons.Length; i++)
             {
                 _mouseButtons[i] = false;

@@ -47,8 +47,6 @@ namespace UnityEngine
             }
         }
 
-        public void StopAllCoroutines() => Engine.StopAll(this);
-
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
             MethodInfo method = null;

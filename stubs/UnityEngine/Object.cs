@@ -102,9 +102,6 @@ namespace UnityEngine
             }
         }
 
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
-            Clone(original, null, false, true, position, rotation);
-
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) =>
             Clone(original, parent, false, true, position, rotation);
 
