@@ -24,7 +24,7 @@ namespace WelveRa.Tests
         {
             using (var app = new TestApp())
             {
-                ExplorationTests.OpenCase(app);
+                app.OpenCase();
                 var start = Camera.position;
                 // Sideways: 45 degrees around the marker, height and distance kept.
                 app.Run("drag 100 960 1000 960");
@@ -51,7 +51,7 @@ namespace WelveRa.Tests
         {
             using (var app = new TestApp())
             {
-                ExplorationTests.OpenCase(app);
+                app.OpenCase();
                 var direction = Camera.position.normalized;
                 // Harbour's range is 2 to 40: the target stops at twice Max, the camera at Max.
                 app.Run("pinch 800 100");
@@ -69,7 +69,7 @@ namespace WelveRa.Tests
         {
             using (var app = new TestApp())
             {
-                ExplorationTests.OpenCase(app);
+                app.OpenCase();
                 var start = Camera.position;
                 PanRight(5);
                 Near(start, Camera.position);
@@ -109,7 +109,7 @@ namespace WelveRa.Tests
                 Host.LoadScene(0);
                 app.Screen = new Example.TextScreen { QuietMilliseconds = 200 };
                 app.Screen.Settle();
-                ExplorationTests.OpenCase(app);
+                app.OpenCase();
                 var start = Camera.position;
                 Mouse(true, false, "Mouse X", 2f);
                 Near(Quaternion.AngleAxis(8f, Vector3.up) * start, Camera.position);
@@ -143,7 +143,7 @@ namespace WelveRa.Tests
         {
             using (var app = new TestApp())
             {
-                ExplorationTests.OpenCase(app);
+                app.OpenCase();
                 var list = TestApp.Find<LayoutElement>("LayerList");
                 TestApp.Find<Toggle>("Layers").isOn = true;
                 Host.RunFor(0.4f);

@@ -8,17 +8,12 @@ namespace WelveRa.Tests
 {
     public class EquirectangularTests
     {
-        private static string OpenHarbour(TestApp app)
-        {
-            return GeoTests.OpenCase(app, "CategoryButton#6", "CaseButton#1");
-        }
-
         [Fact]
         public void ImageButtonShowsTheImageOnASphereFollowingTheCameraAndBackRestoresAR()
         {
             using (var app = new TestApp())
             {
-                OpenHarbour(app);
+                app.OpenCase();
                 var shown = app.Run("tap Button_EquirectangularElement");
                 var sphere = Object.FindObjectOfType<EquirectangularViewSphere>();
                 var camera = Camera.main.transform;
@@ -53,7 +48,7 @@ namespace WelveRa.Tests
         {
             using (var app = new TestApp())
             {
-                OpenHarbour(app);
+                app.OpenCase();
                 var service = ServiceLocator.GetMixedRealityService();
                 // AR keeps its tracking flag across the swap (no cardboard button in AR, so the service directly).
                 app.Run("toggle AR");

@@ -12,20 +12,6 @@ namespace WelveRa.Tests
 {
     public class ExplorationTests
     {
-        /// <summary>Logs in, opens Water, downloads the case of the given button and opens it.</summary>
-        internal static string OpenCase(TestApp app, string button = "CaseButton#1", bool logIn = true)
-        {
-            if (logIn)
-            {
-                app.LogIn();
-                app.Run("tap CategoryButton#6", "CaseButton");
-            }
-
-            app.Run("tap " + button);
-            app.Run("tap Download", "Downloaded");
-            return app.Run("tap " + button, "Button_");
-        }
-
         private static UniversalMarkerObject Marker => Object.FindObjectOfType<UniversalMarkerObject>();
 
         private static object Listener => TestApp.Get(ServiceLocator.GetNetworkService(), "_networkListener");
@@ -37,7 +23,7 @@ namespace WelveRa.Tests
         {
             using (var app = new TestApp())
             {
-                var shown = OpenCase(app);
+                var shown = app.OpenCase();
                 foreach (var line in new[] { "text Title: Harbour", "text Layer#1: Existing", "text Layer#2: Proposal", "toggle Layers [ ]",
                     "button Button_InfoElement#2", "button Button_EquirectangularElement\n", "button Button_NavigationElement\n", "toggle AR [ ]" })
                 {
@@ -70,7 +56,7 @@ namespace WelveRa.Tests
                 // Another case unloads the previous case's bundles; Reservoir is geo-capable.
                 Marker.RequestCase(out var harbour);
                 app.Run("tap Back");
-                var reservoir = OpenCase(app, "CaseButton#2", false);
+                var reservoir = app.OpenCase(caseButton: "CaseButton#2", logIn: false);
                 Assert.Contains("text Title: Reservoir", reservoir);
                 Assert.Contains("button GeoPositionButton", reservoir);
                 Assert.Null(TestApp.Get(harbour.GetAssetContainer(), "_mainModelBundle"));
@@ -83,7 +69,7 @@ namespace WelveRa.Tests
         {
             using (var app = new TestApp())
             {
-                OpenCase(app);
+                app.OpenCase();
                 var handler = TestApp.Find<ElementButtonHandler>();
                 var buttons = handler.GetComponentsInChildren<ElementButtonBase>(true);
                 void Check(bool zoomedIn)
@@ -116,7 +102,7 @@ namespace WelveRa.Tests
         {
             using (var app = new TestApp())
             {
-                OpenCase(app, "CaseButton#2");
+                app.OpenCase(caseButton: "CaseButton#2");
                 app.Run("tap Back");
                 var access = ServiceLocator.UserAccessService;
                 access.Token = new AccessToken { Token = "unknown" };
@@ -142,7 +128,7 @@ namespace WelveRa.Tests
         {
             using (var app = new TestApp())
             {
-                OpenCase(app);
+                app.OpenCase();
                 var button = (Button)app.Screen.Visible().First(v => v.Key == "Button_InfoElement#1").Value;
                 var line = TestApp.Find<InfoElementLineHandler>();
                 Assert.False(line.gameObject.activeSelf);

@@ -7,22 +7,12 @@ namespace WelveRa.Tests
 {
     public class GeoTests
     {
-        /// <summary>Logs in, downloads a case through the case view and opens it from the cache.</summary>
-        internal static string OpenCase(TestApp app, string category, string caseButton)
-        {
-            app.LogIn();
-            app.Run("tap " + category, "CaseButton");
-            app.Run("tap " + caseButton, "button Download");
-            app.Run("tap Download", "Downloaded");
-            return app.Run("tap " + caseButton, "toggle AR");
-        }
-
         [Fact]
         public void GeoViewShowsGeoModelAddressAndDistanceAndHideBringsBackTheModel()
         {
             using (var app = new TestApp())
             {
-                OpenCase(app, "CategoryButton#1", "CaseButton");
+                app.OpenCase("CategoryButton#1", "CaseButton");
                 var marker = Object.FindObjectOfType<UniversalMarkerObject>();
                 marker.RequestActiveModel(out var model);
                 // 0.1 degrees of latitude north of the mill: 6371 km * 0.1 * pi / 180.
@@ -53,7 +43,7 @@ namespace WelveRa.Tests
         {
             using (var app = new TestApp())
             {
-                OpenCase(app, "CategoryButton#1", "CaseButton");
+                app.OpenCase("CategoryButton#1", "CaseButton");
                 app.Run("tap Back", "CaseButton");
                 File.Delete(Path.Combine(app.Settings.DataPath, "Cache/Categories/Buildings/Cases/Mill/LocationData.json"));
                 app.Run("tap CaseButton", "toggle AR");

@@ -13,7 +13,7 @@ namespace WelveRa.Tests
 
         private static void OpenPrompt(TestApp app)
         {
-            GeoTests.OpenCase(app, "CategoryButton#1", "CaseButton");
+            app.OpenCase("CategoryButton#1", "CaseButton");
             app.Run("toggle AR");
             app.Run("tap SendARMarker");
         }

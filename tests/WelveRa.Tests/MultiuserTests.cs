@@ -13,16 +13,6 @@ namespace WelveRa.Tests
 {
     public class MultiuserTests
     {
-        /// <summary>Opens the Water/Harbour case from the case list, downloading it first.</summary>
-        public static string OpenHarbour(TestApp app)
-        {
-            app.LogIn();
-            app.Run("tap CategoryButton#6", "CaseButton");
-            app.Run("tap CaseButton#1");
-            app.Run("tap Download", "Downloaded");
-            return app.Run("tap CaseButton#1", "toggle AR");
-        }
-
         private static Avatar[] ActiveAvatars()
         {
             var parent = GameObject.Find("Avatars");
@@ -43,7 +33,7 @@ namespace WelveRa.Tests
         {
             using (var app = new TestApp())
             {
-                OpenHarbour(app);
+                app.OpenCase();
                 var other = Device("Other Phone");
                 var start = new Vector3(1f, 0f, 2f);
                 // Ignored: this device's own model name, and another case.
@@ -90,7 +80,7 @@ namespace WelveRa.Tests
             {
                 var network = new RecordingNetwork();
                 typeof(ServiceLocator).GetField("_networkService", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, network);
-                OpenHarbour(app);
+                app.OpenCase();
                 var camera = Camera.main.transform;
                 var explorationPose = (camera.position, camera.rotation);
 

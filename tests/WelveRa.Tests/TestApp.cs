@@ -170,6 +170,19 @@ namespace WelveRa.Tests
             return Run("tap LogIn", "CategoryButton");
         }
 
+        /// <summary>Logs in, downloads a case through the case view and opens it from the cache.</summary>
+        public string OpenCase(string category = "CategoryButton#6", string caseButton = "CaseButton#1", bool logIn = true)
+        {
+            if (logIn)
+            {
+                LogIn();
+                Run("tap " + category, "CaseButton");
+            }
+            Run("tap " + caseButton, "button Download");
+            Run("tap Download", "Downloaded");
+            return Run("tap " + caseButton, "Button_");
+        }
+
         public static T Find<T>(string name = null) where T : Component
         {
             return AppScenes.Roots.SelectMany(r => r.GetComponentsInChildren<T>(true))

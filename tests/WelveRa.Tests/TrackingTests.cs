@@ -25,7 +25,7 @@ namespace WelveRa.Tests
         {
             using (var app = new TestApp())
             {
-                MultiuserTests.OpenHarbour(app);
+                app.OpenCase();
                 var camera = Camera.main.transform;
                 var screen = app.Run("toggle AR");
                 Assert.DoesNotContain("Button_NavigationElement", screen);
@@ -69,7 +69,7 @@ namespace WelveRa.Tests
         {
             using (var app = new TestApp())
             {
-                MultiuserTests.OpenHarbour(app);
+                app.OpenCase();
                 app.Run("toggle AR");
                 app.Run("marker Categories/Water/Cases/Reservoir/");
                 Assert.True((bool)Vuforia("Recognizing"));
@@ -86,7 +86,7 @@ namespace WelveRa.Tests
         {
             using (var app = new TestApp())
             {
-                MultiuserTests.OpenHarbour(app);
+                app.OpenCase();
                 var camera = Camera.main.transform;
                 var pose = (camera.position, camera.rotation);
                 app.Run("toggle AR");

@@ -69,8 +69,11 @@ namespace WelveRa.Services.Multiuser
                 }                         
             }
             catch (Exception) { }          
-            _listenerThread = null;
             _isRunning = false;
+            // Where Thread.Abort is not supported the loop ends on the flag; it is waited for so
+            // that its socket is not closed under it.
+            if (_listenerThread != null) _listenerThread.Join(1000);
+            _listenerThread = null;
 
             try
             {
