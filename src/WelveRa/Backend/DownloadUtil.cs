@@ -129,7 +129,7 @@ namespace WelveRa.Backend {
         }
 
         /// <summary>
-        /// Blocks until a fixed external HTTP host responds; any exception, including a timeout,
+        /// Blocks until the host at ConnectivityCheckUrl responds; any exception, including a timeout,
         /// counts as offline.
         /// </summary>
         public static bool CheckInternetConnection() {
