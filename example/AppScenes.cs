@@ -136,6 +136,7 @@ namespace Example
                 .Set("_viewLocationButton", _navigationButton);
             var arToggle = Ui<AugmentedRealityToggle>("AR", e).Set("_elementButtonHandler", elementButtons);
             arToggle.gameObject.AddComponent<Toggle>();
+            Ui<CardboardToggleButton>("CardboardAR", e).gameObject.AddComponent<Button>();
             var prompt = Ui<MarkerEmailPrompt>("MarkerEmailPrompt", e, false);
             prompt.Set("_addressField", Ui<InputField>("MarkerAddress", prompt.transform))
                 .Set("_sendButton", Btn("MarkerSend", prompt.transform))

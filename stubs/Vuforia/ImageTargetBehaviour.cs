@@ -3,6 +3,5 @@ namespace Vuforia
 {
     public class ImageTargetBehaviour : TrackableBehaviour
     {
-        private void Awake() => VuforiaHost.ImageTargets.Add(this);
     }
 }

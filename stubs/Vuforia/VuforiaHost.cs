@@ -13,7 +13,6 @@ namespace Vuforia
         internal static IViewerParameters Viewer;
         internal static VuforiaARController.WorldCenterMode WorldCenterMode;
         internal static ImageTargetBehaviour TrackedTarget;
-        internal static readonly List<ImageTargetBehaviour> ImageTargets = new List<ImageTargetBehaviour>();
         internal static readonly List<CloudRecoBehaviour> CloudRecos = new List<CloudRecoBehaviour>();
 
         public static void Reset()
@@ -23,7 +22,6 @@ namespace Vuforia
             Viewer = null;
             WorldCenterMode = default;
             TrackedTarget = null;
-            ImageTargets.Clear();
             CloudRecos.Clear();
         }
 
@@ -43,10 +41,10 @@ namespace Vuforia
 
         public static void SetTrackableStatus(TrackableBehaviour.Status status)
         {
-            var targets = TrackedTarget != null ? new[] { TrackedTarget } : ImageTargets.Where(t => t != null).ToArray();
-            foreach (var target in targets)
+            // Only a target whose tracking the app enabled reports a status.
+            if (TrackedTarget != null)
             {
-                target.SetStatus(status);
+                TrackedTarget.SetStatus(status);
             }
         }
 

@@ -154,21 +154,23 @@ namespace WelveRa.Tests
                 Assert.Equal(0f, list.minHeight);
 
                 Object.FindObjectOfType<UniversalMarkerObject>().RequestActiveModel(out var model);
-                var layer = model.transform.Find("Layer_Existing");
-                var toggle = (Toggle)app.Screen.Visible().First(v => v.Key == "LayerToggle#1").Value;
+                // Proposal rests off the origin, at (4, 1, 0): it rises 25 above that and comes back.
+                var layer = model.transform.Find("Layer_Proposal");
+                var toggle = (Toggle)app.Screen.Visible().First(v => v.Key == "LayerToggle#2").Value;
                 toggle.isOn = true;
                 Host.RunFor(0.1f);
                 // Eased in: slower than the linear 5 units at a fifth of the half second.
-                Assert.InRange(layer.localPosition.y, 0.5f, 3f);
+                Assert.InRange(layer.localPosition.y, 1.5f, 4f);
                 app.Run("");
-                Near(new Vector3(0f, 25f, 0f), layer.localPosition);
-                app.Run("toggle LayerToggle#1");
-                Near(Vector3.zero, layer.localPosition);
+                Near(new Vector3(4f, 26f, 0f), layer.localPosition);
+                app.Run("toggle LayerToggle#2");
+                Near(new Vector3(4f, 1f, 0f), layer.localPosition);
 
                 // A layer whose transform is not in the model is skipped.
                 var missing = new Layer("Gone", "Missing");
-                model.GetComponent<LayerHandler>().SetLayers(new ILayer[] { missing });
-                model.GetComponent<LayerHandler>().SetLayerActive(true, missing);
+                var handler = model.GetComponent<LayerHandler>();
+                Assert.Null(Record.Exception(() => handler.SetLayers(new ILayer[] { missing })));
+                Assert.Null(Record.Exception(() => handler.SetLayerActive(true, missing)));
             }
         }
     }

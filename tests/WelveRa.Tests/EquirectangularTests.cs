@@ -50,11 +50,11 @@ namespace WelveRa.Tests
             {
                 app.OpenCase();
                 var service = ServiceLocator.GetMixedRealityService();
-                // AR keeps its tracking flag across the swap (no cardboard button in AR, so the service directly).
+                // AR keeps its tracking flag across the swap.
                 app.Run("toggle AR");
-                service.ToggleARVR();
+                app.Run("tap CardboardAR");
                 Assert.Equal((Device.Mode.MODE_AR, true, true), (Device.Instance.GetMode(), Device.Instance.IsViewerActive(), service.IsTracking()));
-                service.ToggleARVR();
+                app.Run("tap CardboardAR");
                 Assert.Equal((Device.Mode.MODE_AR, false, true), (Device.Instance.GetMode(), Device.Instance.IsViewerActive(), service.IsTracking()));
                 app.Run("toggle AR");
 

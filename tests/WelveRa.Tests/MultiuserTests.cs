@@ -127,6 +127,20 @@ namespace WelveRa.Tests
             }
         }
 
+        [Fact]
+        public void LeavingACaseThrowsNothingWhenTheListenerPortWasBusy()
+        {
+            using (var held = new System.Net.Sockets.UdpClient(8888))
+            using (var app = new TestApp())
+            {
+                app.OpenCase();
+                var screen = app.Run("tap Back");
+                Assert.DoesNotContain("log Exception", screen);
+                Assert.Contains("CaseButton", screen);
+                Assert.DoesNotContain("Button_", screen);
+            }
+        }
+
         private sealed class RecordingNetwork : INetworkService
         {
             private readonly INetworkService _network = new NetworkService();

@@ -74,6 +74,8 @@ namespace WelveRa.Tests
                 app.Run("marker Categories/Water/Cases/Reservoir/");
                 Assert.True((bool)Vuforia("Recognizing"));
                 Assert.Null(Vuforia("TrackedTarget"));
+                Assert.Contains("text TrackingHint", app.Run("track found"));
+                Assert.Equal(Vector3.zero, Model().transform.localScale);
 
                 app.Run("marker DRAVAZA_UNIVERSAL_MARKER");
                 Assert.False((bool)Vuforia("Recognizing"));

@@ -17,6 +17,7 @@ namespace WelveRa.Interaction
         {
             private readonly FloatTweener _tweener;
             private readonly Transform _transform;
+            private readonly Vector3 _restPosition;
             /// <summary>
             /// Raised layers sit 25 units above their rest local position.
             /// </summary>
@@ -25,6 +26,7 @@ namespace WelveRa.Interaction
             public LayerAnimator(Transform transform)
             {
                 _transform = transform;
+                _restPosition = transform.localPosition;
                 _tweener = new FloatTweener();
                 _tweener.WithOptions().EvaluatedBy(AnimationCurve.EaseInOut(0, 0, 1, 1));
             }
@@ -35,11 +37,11 @@ namespace WelveRa.Interaction
                 {
                     // Each tween starts from its end value, not from the current position, so
                     // toggling mid-animation makes the layer jump first.
-                    _tweener.Start(0, 1, f => _transform.localPosition = _heightVector * f);
+                    _tweener.Start(0, 1, f => _transform.localPosition = _restPosition + _heightVector * f);
                 }
                 else
                 {
-                    _tweener.Start(1, 0, f => _transform.localPosition = _heightVector * f);
+                    _tweener.Start(1, 0, f => _transform.localPosition = _restPosition + _heightVector * f);
                 }
             }
 

@@ -70,9 +70,9 @@ namespace WelveRa.Services.Multiuser
             }
             catch (Exception) { }          
             _isRunning = false;
-            // Where Thread.Abort is not supported the loop ends on the flag; it is waited for so
-            // that its socket is not closed under it.
-            if (_listenerThread != null) _listenerThread.Join(1000);
+            // Where Thread.Abort is not supported the loop ends on the flag; a started thread is
+            // waited for so that its socket is not closed under it.
+            if (_listenerThread != null && _listenerThread.IsAlive) _listenerThread.Join(1000);
             _listenerThread = null;
 
             try
