@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using WelveRa;
 using WelveRa.Interaction;
@@ -171,6 +172,8 @@ namespace Example
             disclaimer.AcceptButton = Btn("Accept", disclaimer.transform);
             disclaimer.ContentView = content.gameObject;
             disclaimer.TopBar = topBar.gameObject;
+
+            Root(new GameObject("EventSystem")).AddComponent<EventSystem>();
 
             var main = Root(new GameObject("Main"));
             main.AddComponent<Main>();

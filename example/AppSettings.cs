@@ -26,8 +26,6 @@ namespace Example
         public int ScreenWidth = 1080;
         public int ScreenHeight = 1920;
         public float ScreenDpi = 400;
-        public float Latitude;
-        public float Longitude;
 
         public static AppSettings FromEnvironment()
         {
@@ -64,7 +62,6 @@ namespace Example
             Host.ScreenWidth = ScreenWidth;
             Host.ScreenHeight = ScreenHeight;
             Host.ScreenDpi = ScreenDpi;
-            Host.SetLocation(Latitude, Longitude);
         }
     }
 }

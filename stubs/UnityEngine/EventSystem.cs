@@ -3,25 +3,12 @@ namespace UnityEngine.EventSystems
 {
     public class EventSystem : MonoBehaviour
     {
-        private static EventSystem _current;
-
-        public static EventSystem current
-        {
-            get
-            {
-                if (_current == null)
-                {
-                    _current = new GameObject("EventSystem").AddComponent<EventSystem>();
-                }
-                return _current;
-            }
-            set => _current = value;
-        }
+        public static EventSystem current { get; private set; }
 
         public bool IsPointerOverGameObject() => Host.PointerOverUI;
 
         public bool IsPointerOverGameObject(int pointerId) => Host.PointerOverUI;
 
-        private void OnEnable() => _current = this;
+        private void OnEnable() => current = this;
     }
 }

@@ -81,7 +81,7 @@ namespace UnityEngine
         /// <summary>The touches Input reports from now on, until the next call (no arguments: no touches).</summary>
         public static void SetTouches(params Touch[] touches) => Input._touches = touches ?? new Touch[0];
 
-        public static void SetMouse(Vector3 position, bool left, bool right)
+        public static void SetMouse(bool left, bool right)
         {
             Input._mouseButtons[0] = left;
             Input._mouseButtons[1] = right;

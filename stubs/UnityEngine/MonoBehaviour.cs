@@ -28,25 +28,6 @@ namespace UnityEngine
             return coroutine;
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null)
-            {
-                Engine.Stop(routine);
-            }
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in Engine.Coroutines.ToArray())
-            {
-                if (c._host == this && c._routine == routine)
-                {
-                    Engine.Stop(c);
-                }
-            }
-        }
-
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
             MethodInfo method = null;

@@ -4,7 +4,5 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime => Host.FrameTime;
-
-        public static float time => (float)Engine.Time;
     }
 }

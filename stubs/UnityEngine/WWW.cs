@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.WWW (Unity engine): file:// URLs only, done in a later frame.
 using System;
 using System.IO;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -37,8 +36,6 @@ namespace UnityEngine
         public string error { get; }
 
         public byte[] bytes { get; }
-
-        public string text => Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF');
 
         public Texture2D texture
         {

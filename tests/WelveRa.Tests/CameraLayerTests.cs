@@ -131,11 +131,11 @@ namespace WelveRa.Tests
 
         private static void Mouse(bool left, bool right, string axis, float value)
         {
-            Host.SetMouse(Vector3.zero, left, right);
+            Host.SetMouse(left, right);
             Host.SetAxis(axis, value);
             Host.RunFrame();
             Host.SetAxis(axis, 0f);
-            Host.SetMouse(Vector3.zero, false, false);
+            Host.SetMouse(false, false);
         }
 
         [Fact]

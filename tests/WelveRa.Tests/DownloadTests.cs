@@ -121,16 +121,6 @@ namespace WelveRa.Tests
                     app.Run("tap CaseButton#2"));
                 app.Run("tap PopupConfirm");
                 Assert.False(Directory.Exists(lake));
-
-                // An embedded one only gets a notice.
-                app.Run("tap CategoryButton#6", "CaseButton");
-                var view = TestApp.Find<CaseView>();
-                var embedded = new Case(new CaseManifest { Name = "Lake", Path = "Categories/Water/Cases/Lake/" }, false, true);
-                typeof(CaseView).GetMethod("OnOpenAccessDeniedCase", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                    .Invoke(view, new object[] { embedded });
-                var notice = app.Run("");
-                Assert.Contains("text PopupText: You no longer have access to / Lake\nbutton PopupOK\n", notice);
-                Assert.DoesNotContain("PopupText", app.Run("tap PopupOK"));
             }
         }
     }

@@ -8,29 +8,14 @@ namespace WelveRa.Tests
     public class LoginTests
     {
         [Fact]
-        public void LogInSetsTheTokensAndOpensCategoriesButAWrongPasswordStays()
+        public void AWrongPasswordStaysOnTheLoginWithItsMessage()
         {
             using (var app = new TestApp())
             {
-                app.Run("toggle TickBox1");
-                app.Run("toggle TickBox2");
-                app.Run("tap Accept");
-                app.Run("type Email demo.user@demo.example");
-                app.Run("type Password wrong");
-                var shown = app.Run("tap LogIn", "Wrong e-mail");
+                var shown = app.LogIn(password: "wrong", until: "Wrong e-mail");
                 Assert.Contains("text Message: Wrong e-mail or password.", shown);
                 Assert.Contains("button LogIn\n", shown);
                 Assert.DoesNotContain("CategoryButton", shown);
-
-                app.Run("type Password demo-password");
-                shown = app.Run("tap LogIn", "CategoryButton");
-                Assert.DoesNotContain("input Email", shown);
-                Assert.DoesNotContain("LoginIcon", shown);
-                var access = ServiceLocator.UserAccessService;
-                Assert.Equal("demo.user@demo.example", access.Username);
-                Assert.NotEmpty(access.Token.Token);
-                Assert.NotEmpty(access.DefaultUserToken.Token);
-                Assert.NotEqual(access.DefaultUserToken.Token, access.Token.Token);
             }
         }
 
@@ -87,12 +72,7 @@ namespace WelveRa.Tests
             using (var server = AccessControlServer.FromJson(users))
             using (var app = new TestApp())
             {
-                app.Run("toggle TickBox1");
-                app.Run("toggle TickBox2");
-                app.Run("tap Accept");
-                app.Run("type Email no.access@demo.example");
-                app.Run("type Password no-access-password");
-                var shown = app.Run("tap LogIn", "Unhandled error");
+                var shown = app.LogIn(email: "no.access@demo.example", password: "no-access-password", until: "Unhandled error");
                 Assert.Contains("text Message: Unhandled error on UserAccessManifestsError. / [{\"Error\":\"No accessible categories\"}]", shown);
                 Assert.DoesNotContain("CategoryButton", shown);
 

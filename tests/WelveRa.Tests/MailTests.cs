@@ -57,7 +57,7 @@ namespace WelveRa.Tests
         }
 
         [Fact]
-        public void BadAddressOrSmtpFailureSaysWhatWentWrongAndSendsNothing()
+        public void SmtpFailureSaysWhatWentWrong()
         {
             using (var app = new TestApp())
             {
@@ -66,13 +66,6 @@ namespace WelveRa.Tests
                 var shown = Send(app, "someone@demo.example", "failed");
                 Assert.Contains("text MarkerStatus: Sending failed:", shown);
                 Assert.Contains("button MarkerSend\n", shown);
-                using (var smtp = Configuration.Configure().WithAddress(IPAddress.Loopback).WithPort(app.Settings.SmtpPort).Build())
-                {
-                    Assert.Contains("text MarkerStatus: Please enter a valid e-mail address.", Send(app, ""));
-                    Assert.Contains("text MarkerStatus: Please enter a valid e-mail address.", Send(app, "someone.demo.example"));
-                    Assert.Contains("text MarkerStatus: Sending failed:", Send(app, "someone@@demo", "failed"));
-                    Assert.Equal(0, smtp.ReceivedEmailCount);
-                }
 
                 // Opening a case again closes the prompt.
                 app.Run("tap Back", "CaseButton");

@@ -2,6 +2,7 @@ using System.IO;
 using UnityEngine;
 using Vuforia;
 using WelveRa.Backend;
+using WelveRa.Services;
 using Xunit;
 
 namespace WelveRa.Tests
@@ -20,18 +21,20 @@ namespace WelveRa.Tests
                 Assert.Contains("button Accept (disabled)", shown);
                 Assert.DoesNotContain("Loading...", shown);
                 Assert.Null(Object.FindObjectOfType<MainLoader>());
-                // Main's start: background faded away, auto-rotation, the AR camera stopped.
+                // Main's start: auto-rotation, the AR camera stopped.
                 Assert.Equal(ScreenOrientation.AutoRotation, UnityEngine.Screen.orientation);
                 Assert.False(CameraDevice.Instance.IsActive());
-                Assert.Equal(1f, TestApp.Find<CanvasGroup>().alpha);
 
-                app.Run("toggle TickBox1");
-                app.Run("toggle TickBox2");
-                Assert.Contains("input Email", app.Run("tap Accept"));
-                app.Run("type Email demo.user@demo.example");
-                app.Run("type Password demo-password");
-                var categories = app.Run("tap LogIn", "CategoryButton");
+                // The user's login first gets the guest account's token as the default one.
+                var categories = app.LogIn();
                 Assert.Contains("button CategoryButton#6 \"Water\"", categories);
+                Assert.DoesNotContain("input Email", categories);
+                Assert.DoesNotContain("LoginIcon", categories);
+                var access = ServiceLocator.UserAccessService;
+                Assert.Equal("demo.user@demo.example", access.Username);
+                Assert.NotEmpty(access.Token.Token);
+                Assert.NotEmpty(access.DefaultUserToken.Token);
+                Assert.NotEqual(access.DefaultUserToken.Token, access.Token.Token);
 
                 // Quitting destroys Main, which stops listening without an error.
                 app.Run("quit");

@@ -158,16 +158,19 @@ namespace WelveRa.Tests
             return output;
         }
 
-        /// <summary>Accepts the disclaimer and logs in with the sample account (or as guest).</summary>
-        public string LogIn(bool guest = false)
+        /// <summary>
+        /// Accepts the disclaimer and logs in with the sample account (or as guest, or another),
+        /// settling until the screen shows the given text.
+        /// </summary>
+        public string LogIn(bool guest = false, string email = "demo.user@demo.example", string password = "demo-password", string until = "CategoryButton")
         {
             Run("toggle TickBox1");
             Run("toggle TickBox2");
             Run("tap Accept");
-            if (guest) return Run("tap Guest", "CategoryButton");
-            Run("type Email demo.user@demo.example");
-            Run("type Password demo-password");
-            return Run("tap LogIn", "CategoryButton");
+            if (guest) return Run("tap Guest", until);
+            Run("type Email " + email);
+            Run("type Password " + password);
+            return Run("tap LogIn", until);
         }
 
         /// <summary>Logs in, downloads a case through the case view and opens it from the cache.</summary>

@@ -28,7 +28,7 @@ namespace WelveRa.DataModel
             return other == null || ParseTime(LastModified) > ParseTime(other.LastModified);
         }
 
-        private static DateTime ParseTime(string time)
+        internal static DateTime ParseTime(string time)
         {
             DateTime result;
             DateTime.TryParse(time, CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal, out result);

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 
 namespace WelveRa.DataModel
 {
@@ -20,14 +19,7 @@ namespace WelveRa.DataModel
 
         public bool IsNewerThan(CategoryManifest other)
         {
-            return other == null || ParseTime(LastModified) > ParseTime(other.LastModified);
-        }
-
-        private static DateTime ParseTime(string time)
-        {
-            DateTime result;
-            DateTime.TryParse(time, CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal, out result);
-            return result;
+            return other == null || CaseManifest.ParseTime(LastModified) > CaseManifest.ParseTime(other.LastModified);
         }
     }
 }

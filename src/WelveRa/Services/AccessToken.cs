@@ -2,12 +2,12 @@ using System;
 
 namespace WelveRa.Services
 {
-    /// <summary>
-    /// The session token the access-control server hands out on sign-in.
-    /// </summary>
-    [Serializable]
-    public class AccessToken
-    {
-        public string Token;
-    }
+	/// <summary>
+	/// The session token the access-control server hands out on sign-in.
+	/// </summary>
+	[Serializable]
+	public class AccessToken
+	{
+		public string Token;
+	}
 }

@@ -10,7 +10,7 @@ namespace WelveRa.UI
     /// </summary>
     internal sealed class LoginView : MonoBehaviour
     {
-        private const string GuestAccount = "guest.account@demo.example";
+        private const string GUEST_ACCOUNT = "guest.account@demo.example";
 
         [SerializeField] private InputField _emailField;
         [SerializeField] private InputField _passwordField;
@@ -23,7 +23,7 @@ namespace WelveRa.UI
         private void Awake()
         {
             _loginButton.onClick.AddListener(() => LogIn(_emailField.text, _passwordField.text));
-            _guestButton.onClick.AddListener(() => LogIn(GuestAccount, _guestPassword));
+            _guestButton.onClick.AddListener(() => LogIn(GUEST_ACCOUNT, _guestPassword));
         }
 
         public void Show(string message)
@@ -41,10 +41,10 @@ namespace WelveRa.UI
             _messageText.text = "Logging in...";
 
             UserAccessControl accessControl = ServiceLocator.UserAccessService;
-            accessControl.GetAccessToken(GuestAccount, _guestPassword, guestTokens =>
+            accessControl.GetAccessToken(GUEST_ACCOUNT, _guestPassword, guestTokens =>
             {
                 accessControl.DefaultUserToken = guestTokens[0];
-                if (username == GuestAccount)
+                if (username == GUEST_ACCOUNT)
                 {
                     OnLoggedIn(username, guestTokens[0]);
                     return;

@@ -10,7 +10,7 @@ namespace WelveRa.UI
         /// <summary>
         /// Screens with a diagonal of at least this many inches count as tablets.
         /// </summary>
-        private const float TabletDiagonalInches = 6.5f;
+        private const float TABLET_DIAGONAL_INCHES = 6.5f;
 
         /// <summary>
         /// A device is a tablet when its physical screen diagonal, from pixel size and dpi, reaches
@@ -26,7 +26,7 @@ namespace WelveRa.UI
 
             float width = Screen.width / dpi;
             float height = Screen.height / dpi;
-            return Mathf.Sqrt(width * width + height * height) >= TabletDiagonalInches;
+            return Mathf.Sqrt(width * width + height * height) >= TABLET_DIAGONAL_INCHES;
         }
     }
 }

@@ -5,12 +5,11 @@ namespace Amazon.Runtime
 {
     public class AmazonServiceResult<TRequest, TResponse>
     {
-        public AmazonServiceResult(TRequest request, TResponse response, Exception exception, object state)
+        public AmazonServiceResult(TRequest request, TResponse response, Exception exception)
         {
             Request = request;
             Response = response;
             Exception = exception;
-            this.state = state;
         }
 
         public TRequest Request { get; }
@@ -18,7 +17,5 @@ namespace Amazon.Runtime
         public TResponse Response { get; }
 
         public Exception Exception { get; }
-
-        public object state { get; }
     }
 }

@@ -4,7 +4,5 @@ namespace Amazon.Runtime
     public class AsyncOptions
     {
         public bool ExecuteCallbackOnMainThread { get; set; } = true;
-
-        public object State { get; set; }
     }
 }

@@ -44,7 +44,6 @@ namespace Amazon.S3
         {
             Send(request, callback, options, Url(request.BucketName, request.Key), async content => new GetObjectResponse
             {
-                BucketName = request.BucketName,
                 Key = request.Key,
                 ResponseStream = new MemoryStream(await content.ReadAsByteArrayAsync())
             });
@@ -86,7 +85,7 @@ namespace Amazon.S3
                     exception = e as AmazonS3Exception ?? new AmazonS3Exception(e.Message, e);
                 }
 
-                var result = new AmazonServiceResult<TRequest, TResponse>(request, response, exception, options?.State);
+                var result = new AmazonServiceResult<TRequest, TResponse>(request, response, exception);
                 Host.Post(() => callback(result));
             });
         }

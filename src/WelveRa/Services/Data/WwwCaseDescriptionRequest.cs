@@ -28,33 +28,41 @@ namespace WelveRa.Services.Data
 
         public void GetCaseDescriptionContent(List<CaseManifest> manifests, Action<float> onProgress, Action<List<ICase>> onCaseDescriptionsReady)
         {
-            var cases = new List<ICase>();
-            var remaining = manifests.Count;
+            var cases = manifests.ConvertAll(manifest => new Case(manifest, _isCached, _isEmbedded));
+            LoadThumbnails(_rootDirectory, manifests.ConvertAll(manifest => manifest.Path), (i, sprite) => cases[i].SetSprite(sprite),
+                onProgress, () => onCaseDescriptionsReady(cases.ConvertAll<ICase>(@case => @case)));
+        }
+
+        /// <summary>
+        /// Reads root + path + "Thumbnail.jpg" for each path, hands each sprite found to onThumbnail
+        /// with its index, and calls onReady once all are read, also for no paths.
+        /// </summary>
+        internal static void LoadThumbnails(string rootDirectory, List<string> paths, Action<int, Sprite> onThumbnail, Action<float> onProgress, Action onReady)
+        {
+            var remaining = paths.Count;
             if (remaining == 0)
             {
                 onProgress(1f);
-                onCaseDescriptionsReady(cases);
+                onReady();
                 return;
             }
 
-            foreach (var manifest in manifests)
+            for (var i = 0; i < paths.Count; i++)
             {
-                var @case = new Case(manifest, _isCached, _isEmbedded);
-                cases.Add(@case);
-
+                var index = i;
                 // One request per file, so a missing thumbnail cannot shift the others.
-                new AsyncTexture2DRequest(progress => { }).StartLoading(_rootDirectory + manifest.Path + "Thumbnail.jpg", texture =>
+                new AsyncTexture2DRequest(progress => { }).StartLoading(rootDirectory + paths[i] + "Thumbnail.jpg", texture =>
                 {
                     if (texture != null)
                     {
-                        @case.SetSprite(Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f)));
+                        onThumbnail(index, Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f)));
                     }
 
                     remaining--;
-                    onProgress(1f - (float) remaining / manifests.Count);
+                    onProgress(1f - (float) remaining / paths.Count);
                     if (remaining == 0)
                     {
-                        onCaseDescriptionsReady(cases);
+                        onReady();
                     }
                 });
             }

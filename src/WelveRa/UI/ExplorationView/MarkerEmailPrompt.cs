@@ -14,7 +14,7 @@ namespace WelveRa.UI.ExplorationView
     /// </summary>
     internal sealed class MarkerEmailPrompt : MenuElement
     {
-        private const string MarkerUrlPlaceholder = "{{MarkerUrl}}";
+        private const string MARKER_URL_PLACEHOLDER = "{{MarkerUrl}}";
 
         [SerializeField] private InputField _addressField;
         [SerializeField] private Button _sendButton;
@@ -41,11 +41,6 @@ namespace WelveRa.UI.ExplorationView
         private void OnSendClicked()
         {
             string address = _addressField.text.Trim();
-            if (!address.Contains("@"))
-            {
-                _statusText.text = "Please enter a valid e-mail address.";
-                return;
-            }
 
             _sendButton.interactable = false;
             _statusText.text = "Sending...";
@@ -57,7 +52,7 @@ namespace WelveRa.UI.ExplorationView
                 {
                     string body = string.IsNullOrEmpty(template)
                         ? markerUrl
-                        : template.Replace(MarkerUrlPlaceholder, markerUrl);
+                        : template.Replace(MARKER_URL_PLACEHOLDER, markerUrl);
                     StartCoroutine(Send(address, new MailBody(subject, body, true)));
                 }));
         }

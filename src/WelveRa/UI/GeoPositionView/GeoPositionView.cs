@@ -15,7 +15,7 @@ namespace WelveRa.UI.GeoPositionView
     /// </summary>
     internal sealed class GeoPositionView : MenuView
     {
-        private const float EarthRadiusKm = 6371f;
+        private const float EARTH_RADIUS_KM = 6371f;
 
         [SerializeField] private Text _addressText;
         [SerializeField] private Text _distanceText;
@@ -73,7 +73,7 @@ namespace WelveRa.UI.GeoPositionView
             float a = Mathf.Sin(deltaLatitude / 2f) * Mathf.Sin(deltaLatitude / 2f) +
                       Mathf.Cos(latitudeA * Mathf.Deg2Rad) * Mathf.Cos(latitudeB * Mathf.Deg2Rad) *
                       Mathf.Sin(deltaLongitude / 2f) * Mathf.Sin(deltaLongitude / 2f);
-            return 2f * EarthRadiusKm * Mathf.Atan2(Mathf.Sqrt(a), Mathf.Sqrt(1f - a));
+            return 2f * EARTH_RADIUS_KM * Mathf.Atan2(Mathf.Sqrt(a), Mathf.Sqrt(1f - a));
         }
     }
 }

@@ -5,8 +5,6 @@ namespace Amazon.S3.Model
 {
     public class GetObjectResponse
     {
-        public string BucketName { get; set; }
-
         public string Key { get; set; }
 
         public Stream ResponseStream { get; set; }
