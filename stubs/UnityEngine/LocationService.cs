@@ -31,10 +31,11 @@ namespace UnityEngine
 
         internal void Tick()
         {
-            if (_startRequested)
+            // Initializing until the device has a position.
+            if (_startRequested && isEnabledByUser)
             {
                 _startRequested = false;
-                status = isEnabledByUser ? LocationServiceStatus.Running : LocationServiceStatus.Failed;
+                status = LocationServiceStatus.Running;
             }
         }
 
@@ -63,7 +64,6 @@ namespace UnityEngine
     {
         Stopped,
         Initializing,
-        Running,
-        Failed
+        Running
     }
 }

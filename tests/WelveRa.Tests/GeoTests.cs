@@ -15,10 +15,11 @@ namespace WelveRa.Tests
                 app.OpenCase("CategoryButton#1", "CaseButton");
                 var marker = Object.FindObjectOfType<UniversalMarkerObject>();
                 marker.RequestActiveModel(out var model);
-                // 0.1 degrees of latitude north of the mill: 6371 km * 0.1 * pi / 180.
-                app.Run("gps 55.7761 12.5683");
-                var shown = app.Run("tap GeoPositionButton", "km");
+                var shown = app.Run("tap GeoPositionButton");
                 Assert.Contains("text Address: 1 Mill Street, Demo Town", shown);
+                Assert.Contains("text Distance: Locating...", shown);
+                // 0.1 degrees of latitude north of the mill: 6371 km * 0.1 * pi / 180.
+                shown = app.Run("gps 55.7761 12.5683", "km");
                 Assert.Contains("text Distance: 11.12 km", shown);
                 Assert.False(model.activeSelf);
                 var geo = marker.transform.GetChild(0).gameObject;
