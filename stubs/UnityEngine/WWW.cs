@@ -4,7 +4,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         private const string FilePrefix = "file://";
 
@@ -32,6 +32,11 @@ namespace UnityEngine
         }
 
         public override bool keepWaiting => !_isDone;
+
+        // The stand-in holds no native request to release.
+        public void Dispose()
+        {
+        }
 
         public string error { get; }
 

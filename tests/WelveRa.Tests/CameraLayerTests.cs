@@ -77,15 +77,29 @@ namespace WelveRa.Tests
                 ServiceLocator.GetModelInteraction().SetDragMoveEnabled(true);
                 PanRight(5);
                 Assert.True(Camera.position.x < start.x - 0.1f);
+                // The same finger movement pans as far at 60 frames a second as at 30.
+                var before = Camera.position;
+                PanRight(4);
+                var at30 = Camera.position - before;
+                Host.FrameTime = 1f / 60f;
+                try
+                {
+                    PanRight(8, 15f);
+                }
+                finally
+                {
+                    Host.FrameTime = 1f / 30f;
+                }
+                Near(at30, Camera.position - before - at30);
                 PanRight(200);
                 var centre = UnityEngine.Camera.main.WorldToScreenPoint(Vector3.zero);
                 Assert.InRange(centre.x, 0.9f * Screen.width - 30f, 0.9f * Screen.width + 30f);
             }
         }
 
-        private static void PanRight(int frames)
+        private static void PanRight(int frames, float pixels = 30f)
         {
-            var step = new Vector2(30f, 0f);
+            var step = new Vector2(pixels, 0f);
             Vector2 a = new Vector2(400f, 960f), b = new Vector2(700f, 960f);
             Host.SetTouches(Host.MakeTouch(0, a, Vector2.zero, TouchPhase.Began), Host.MakeTouch(1, b, Vector2.zero, TouchPhase.Began));
             for (var i = 0; i <= frames; i++)

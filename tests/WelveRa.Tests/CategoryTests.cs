@@ -79,6 +79,37 @@ namespace WelveRa.Tests
             }
         }
 
+        [Fact]
+        public void MissingThumbnailsImagesAndManifestsLeaveTheListsAndTheDownloadWorking()
+        {
+            using (var app = new TestApp())
+            {
+                try
+                {
+                    // A category folder without a manifest; no thumbnail for Water and Harbour, no 360° image.
+                    Backend.Instance.Put("Categories/Broken/Thumbnail.jpg", "-");
+                    foreach (var key in new[] { "Categories/Water/Thumbnail.jpg", "Categories/Water/Cases/Harbour/Thumbnail.jpg",
+                                 "Categories/Water/Cases/Harbour/CaseElements/EquirectangularImages/Pier.jpg" })
+                        Backend.Instance.Put(key, null);
+                    var shown = app.LogIn();
+                    Assert.Contains("button CategoryButton#6 \"Water\"", shown);
+                    Assert.DoesNotContain("\"Broken\"", shown);
+                    Assert.Contains("button CaseButton#1 \"Harbour\"", app.Run("tap CategoryButton#6", "CaseButton"));
+
+                    app.Run("tap CaseButton#1", "button Download");
+                    Assert.Contains("text Downloaded", app.Run("tap Download", "Downloaded"));
+                    var folder = Path.Combine(app.Settings.DataPath, "Cache/Categories/Water/Cases/Harbour");
+                    Assert.True(File.Exists(Path.Combine(folder, "CaseElements/EquirectangularElements.json")));
+                    Assert.False(File.Exists(Path.Combine(folder, "Thumbnail.jpg")));
+                    Assert.Contains("button Button_EquirectangularElement", app.Run("tap CaseButton#1", "Button_"));
+                }
+                finally
+                {
+                    Backend.Instance.Reseed();
+                }
+            }
+        }
+
         private static string[] Column(string container)
         {
             var column = TestApp.Find<RectTransform>(container);

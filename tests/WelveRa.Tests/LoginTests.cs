@@ -54,13 +54,14 @@ namespace WelveRa.Tests
             };
             foreach (var (text, type) in cases)
             {
-                Assert.Equal(type, new ErrorMessage(text).Type);
+                var error = new ErrorMessage(text);
+                Assert.Equal((type, false), (error.Type, error.NoError));
             }
 
             // A reply without an Error text is no error, also when parsed again.
             var reply = new ErrorMessage(null);
             reply.TryParseError();
-            Assert.Equal(ErrorMessage.ErrorType.NoError, reply.Type);
+            Assert.Equal((ErrorMessage.ErrorType.NoError, true), (reply.Type, reply.NoError));
         }
 
         [Fact]

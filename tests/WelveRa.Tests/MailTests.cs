@@ -47,6 +47,12 @@ namespace WelveRa.Tests
                         Send(app, "other@demo.example", "Marker sent to other");
                         var alone = smtp.ReceivedEmail.Single(m => m.ToAddresses[0].Address == "other@demo.example");
                         Assert.Equal(MarkerUrl, alone.MessageParts[0].BodyData.Trim());
+
+                        // The bucket not reachable at all: the same.
+                        WelveRa.Backend.S3ClientBuilder.ServiceUrl = "http://127.0.0.1:" + Backend.FreePort();
+                        Send(app, "third@demo.example", "Marker sent to third");
+                        var offline = smtp.ReceivedEmail.Single(m => m.ToAddresses[0].Address == "third@demo.example");
+                        Assert.Equal(MarkerUrl, offline.MessageParts[0].BodyData.Trim());
                     }
                     finally
                     {

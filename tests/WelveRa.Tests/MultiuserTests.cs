@@ -109,6 +109,7 @@ namespace WelveRa.Tests
                 Assert.True(avatar.GetComponentInChildren<LineRenderer>().enabled);
                 ServiceLocator.GetNetworkService().ChangeLocalUserName("Bob");
                 Assert.Equal("Avatar_Bob", avatar.name);
+                Assert.DoesNotContain("NameTag", app.Screen.Snapshot());
                 network.Sent.Clear();
                 Host.RunFor(2f);
                 Assert.InRange(network.Sent.Count, 7, 9);

@@ -74,13 +74,13 @@ namespace WelveRa.Tests
             if (_s3 != null && !_s3.HasExited) _s3.Kill(true);
         }
 
-        /// <summary>Puts one object into the bucket.</summary>
+        /// <summary>Puts one object into the bucket, or deletes it when content is null.</summary>
         public void Put(string key, string content)
         {
             using (var client = new System.Net.Http.HttpClient())
             {
                 var url = S3Url + "/dravazaapplive/" + string.Join("/", key.Split('/').Select(Uri.EscapeDataString));
-                client.PutAsync(url, new System.Net.Http.StringContent(content)).Result.EnsureSuccessStatusCode();
+                (content == null ? client.DeleteAsync(url) : client.PutAsync(url, new System.Net.Http.StringContent(content))).Result.EnsureSuccessStatusCode();
             }
         }
 

@@ -85,6 +85,12 @@ namespace WelveRa.Backend {
             };
 
             client.ListObjectsAsync(listObjectsRequest, callback => {
+                if (callback.Response == null) {
+                    Debug.LogWarning("Listing " + pathToSeach + " failed: " + callback.Exception.Message);
+                    fileLoadedCallback.Invoke(null);
+                    return;
+                }
+
                 S3Object s3Object = null;
                 foreach (S3Object item in callback.Response.S3Objects) {
                     if (item.Key.EndsWith(fileExtension)) {
@@ -118,7 +124,7 @@ namespace WelveRa.Backend {
             // Callbacks run on Unity's main thread, so onResult may touch scene objects.
             var ao = new AsyncOptions { ExecuteCallbackOnMainThread = true };
             amazonS3Client.ListObjectsAsync(listObjectsRequest, response => {
-                if (response == null) {
+                if (response == null || response.Response == null) {
                     onResult.Invoke(false);
                 } else {
                     // This is a prefix match: any key starting with filePath counts, so "a/b" also

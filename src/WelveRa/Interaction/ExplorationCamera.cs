@@ -133,6 +133,8 @@ namespace WelveRa.Interaction
             {
                 _cameraTransform.transform.position += _cameraTransform.up * yShift;
             }
+
+            RecordPosition();
         }
 
         public static void UpdateZoom(float deltaDistance, bool ignoreUi = false)

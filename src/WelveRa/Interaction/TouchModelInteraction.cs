@@ -13,7 +13,8 @@ namespace WelveRa.Interaction
     internal sealed class TouchModelInteraction : IModelInteraction
     {
         private const float ROTATION_SPEED = 0.05f;
-		private const float PANNING_SPEED = -.8f;
+		// Per pixel of finger movement: the speed that panning had at 30 frames a second.
+		private const float PANNING_SPEED = -.8f / 30f;
         private const float ZOOM_SPEED = 1.8f;
 
 		private bool _wasZoomingLastFrame;
@@ -145,9 +146,9 @@ namespace WelveRa.Interaction
                 // Clamping keeps panning from stalling when zoomed far in and from racing when
                 // zoomed out past the range maximum.
                 zoomScale = Mathf.Clamp(zoomScale, 0.1f, 1f);
-                // Scaled by frame time, unlike rotation and zoom, so panning speed does not depend
-                // on frame rate.
-                var finalPanningSpeed = PANNING_SPEED * zoomScale * Time.deltaTime;
+                // Like rotation and zoom, not scaled by frame time: the offset is already this
+                // frame's own movement, so panning speed does not depend on frame rate.
+                var finalPanningSpeed = PANNING_SPEED * zoomScale;
                 
                 ExplorationCamera.UpdatePanningPosition(offset.x * finalPanningSpeed, offset.y * finalPanningSpeed);
             }

@@ -35,6 +35,7 @@ namespace WelveRa.Services
 				Error = error;
 			}
 
+			NoError = Error == null;
 			if (Error == null)
 				return;
 

@@ -9,7 +9,7 @@ namespace WelveRa.Backend.Loaders
 {
     /// <summary>
     /// Loads a thumbnail per case manifest, keyed by its S3 object key, and reports the cases once
-    /// every thumbnail response with a stream has arrived.
+    /// every thumbnail response has arrived.
     /// </summary>
     public sealed class CaseDescriptionLoader
     {
@@ -56,33 +56,25 @@ namespace WelveRa.Backend.Loaders
         {
             GetObjectResponse response = responseObject.Response;
 
+            // A failed thumbnail is still counted, and its case is reported without a sprite.
             if (response == null)
             {
                 Debug.LogError("Request failed. no response");
-                // Failed responses return without counting, so completion is never reached if any
-                // thumbnail fails.
-                return;
             }
-
-            if (response.ResponseStream == null)
+            else if (response.ResponseStream == null)
             {
                 Debug.LogError("No thumbnail found. Path: "+response.Key);
-                return;
             }
-
-            var sprite = DownloadUtil.MakeSpriteFromStream(response.ResponseStream);
-
             // The response key matches the dictionary key because both are built from the same
             // path string.
-            if (_cases.TryGetValue(response.Key, out var currentCase))
+            else if (_cases.TryGetValue(response.Key, out var currentCase))
             {
-                currentCase.SetSprite(sprite);
+                currentCase.SetSprite(DownloadUtil.MakeSpriteFromStream(response.ResponseStream));
             }
 
             _caseCount++;
-            // Progress rises toward 1 as items remain fewer, e.g. 4 cases after 2 arrive give 1/3,
-            // not a linear fraction.
-            var progress = 1f / (1 + _cases.Count - _caseCount);
+            // The share of thumbnails arrived, e.g. 4 cases after 2 arrive give 0.5.
+            var progress = (float) _caseCount / _cases.Count;
             _onProgress(progress);
 
             // An empty manifest list starts no requests, so neither progress nor the ready

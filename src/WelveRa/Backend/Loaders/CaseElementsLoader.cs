@@ -94,10 +94,17 @@ namespace WelveRa.Backend.Loaders
 
                         var asyncOptions = new AsyncOptions {ExecuteCallbackOnMainThread = true};
 
-                        // No async options are passed here, so this callback may not run on the
-                        // main thread while textures are built inside it.
+                        // The callback runs on the main thread, as textures are built inside it.
                         _amazonS3Client.GetObjectAsync(request, responseObject =>
                         {
+                            // A failed image is still counted, and its element is left without one.
+                            if (responseObject.Response == null)
+                            {
+                                Debug.LogError("Request failed. no response for key: " + request.Key);
+                                OnImageReady();
+                                return;
+                            }
+
                             var newImage = DownloadUtil.MakeTexture2DFromStream(responseObject.Response.ResponseStream);
                             var fileName = Path.GetFileName(responseObject.Response.Key);
                             if (fileName != null)
@@ -111,7 +118,7 @@ namespace WelveRa.Backend.Loaders
 
                             equirectangularElement.SetEquirectangularImage(newImage);
                             OnImageReady();
-                        }, null);
+                        }, asyncOptions);
                     }
 
                     // With no images, OnImageReady never runs, so the list has to be marked done

@@ -9,7 +9,7 @@ namespace WelveRa.Backend.Loaders
 {
     /// <summary>
     /// Loads a thumbnail per category manifest, keyed by its S3 object key, and reports all
-    /// categories once each response with a stream has arrived.
+    /// categories once each response has arrived.
     /// </summary>
     public sealed class CategoryDescriptionLoader
     {
@@ -56,30 +56,23 @@ namespace WelveRa.Backend.Loaders
         {
             GetObjectResponse response = responseObject.Response;
 
+            // A failed thumbnail is still counted, and its category is reported without a sprite.
             if (response == null)
             {
                 Debug.LogError("Request failed. no response");
-                // Failures return without counting, so completion never arrives if any thumbnail
-                // fails.
-                return;
             }
-
-            if (response.ResponseStream == null)
+            else if (response.ResponseStream == null)
             {
                 Debug.LogError("No thumbnail found. Path: "+response.Key);
-                return;
             }
-
-            var sprite = DownloadUtil.MakeSpriteFromStream(response.ResponseStream);
-
-            if (_categories.TryGetValue(response.Key, out var currentCategory))
+            else if (_categories.TryGetValue(response.Key, out var currentCategory))
             {
-                currentCategory.SetSprite(sprite);
+                currentCategory.SetSprite(DownloadUtil.MakeSpriteFromStream(response.ResponseStream));
             }
 
             _categoryCount++;
-            // Reciprocal of remaining items plus one, e.g. 5 categories after 3 arrive give 1/3.
-            var progress = 1f / (1 + _categories.Count - _categoryCount);
+            // The share of thumbnails arrived, e.g. 5 categories after 3 arrive give 0.6.
+            var progress = (float) _categoryCount / _categories.Count;
             _onProgress(progress);
             
             // An empty manifest list never triggers this callback.

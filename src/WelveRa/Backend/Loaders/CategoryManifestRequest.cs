@@ -33,6 +33,13 @@ namespace WelveRa.Backend.Loaders
 
         private void OnManifestDownloaded(CategoryManifest manifest)
         {
+            // A folder without a manifest is handed on as null, for the caller to leave out.
+            if (manifest == null)
+            {
+                _onFinishedCallback(null);
+                return;
+            }
+
             _loadedManifest = manifest;
             var request = new ListObjectsRequest()
             {

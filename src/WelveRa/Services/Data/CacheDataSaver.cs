@@ -38,13 +38,19 @@ namespace WelveRa.Services.Data
         {
             var thumbnailPath = CachePaths.GetThumbnailFilePath(category);
             // The sprite's texture must be readable, or EncodeToPNG fails.
-            var thumbnail = category.GetSprite().texture;
+            var thumbnail = category.GetSprite()?.texture;
             
             SaveTextureToDisk(thumbnailPath, thumbnail);
         }
 
         private static void SaveTextureToDisk(String filePath, Texture2D texture)
         {
+            // A thumbnail or image that failed to download leaves no file.
+            if (texture == null)
+            {
+                return;
+            }
+
             var bytes = texture.EncodeToPNG();
             File.WriteAllBytes(filePath, bytes);
         }
@@ -82,7 +88,7 @@ namespace WelveRa.Services.Data
         {
             var thumbnailPath = CachePaths.GetThumbnailFilePath(@case);
 
-            var thumbNail = @case.GetSprite().texture;
+            var thumbNail = @case.GetSprite()?.texture;
             SaveTextureToDisk(thumbnailPath, thumbNail);
         }
 

@@ -193,6 +193,8 @@ namespace WelveRa.Services.Multiuser
         {
             _userName = userName;
             SetAvatarName(_userName);
+            // The local user's own name tag stays hidden, as SetClient left it.
+            _avatarNameTag.Hide();
         }
     }
 }

@@ -134,7 +134,7 @@ namespace WelveRa.UI.CategoryView
             base.HideView();
 
             // Buttons are destroyed but left in _categoryButtons; OnCategoriesReceived destroys
-            // them again before adding new ones.
+            // them again and clears the list before adding new ones.
             foreach (GameObject t in _categoryButtons)
             {
                 Destroy(t);
@@ -160,6 +160,7 @@ namespace WelveRa.UI.CategoryView
             {
                 Destroy(t);
             }
+            _categoryButtons.Clear();
 
             categories.Sort();
             

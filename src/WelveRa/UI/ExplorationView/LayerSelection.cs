@@ -84,9 +84,10 @@ namespace WelveRa.UI.ExplorationView
         {
             if (isInstant)
             {
-                // Setting isOn fires OnExpandToggleClicked, which starts an animated close; Reset
-                // therefore sets _step back to 1 before this runs.
+                // Setting isOn fires OnExpandToggleClicked, which starts an animated close; _step
+                // is set back to 1 after it so the instant close holds.
                 _expandToggle.isOn = false;
+                _step = 1;
                 _scrollViewLayoutElement.minHeight = 0;
                 return;
             }

@@ -76,14 +76,24 @@ namespace WelveRa.Services.Data.Async
                 }
                 else
                 {
-                    var manifest = ConvertFromWww(localFile);
-                    results.Add(manifest);
+                    try
+                    {
+                        var manifest = ConvertFromWww(localFile);
+                        results.Add(manifest);
+                    }
+                    catch (Exception e)
+                    {
+                        // A file that fails to convert is left out like one that fails to load.
+                        Debug.LogError(GetType().Name + "<" + typeof(T) + "> for file \"" + wwwPath + "\" failed to convert: " + e.Message);
+                    }
 
                     // Report progress back to the client
                     _onProgress(i / (float) paths.Count);
 
                     yield return null; // smooth GUI updates
                 }
+
+                localFile.Dispose();
             }
 
             _onProgress(1f); // Make sure the progress bar is full

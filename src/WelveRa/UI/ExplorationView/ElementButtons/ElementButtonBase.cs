@@ -59,8 +59,7 @@ namespace WelveRa.UI.ExplorationView.ElementButtons
         }
 
         /// <summary>
-        /// Never returns 0, so two buttons at an equal distance compare unequal both ways and their
-        /// order after a sort may change between frames.
+        /// Nearer buttons first; two buttons at an equal distance compare equal.
         /// </summary>
         public int CompareTo(object other)
         {
@@ -69,7 +68,7 @@ namespace WelveRa.UI.ExplorationView.ElementButtons
 
             if (other is ElementButtonBase otherButton)
             {
-                return DistanceToCamera < otherButton.DistanceToCamera ? -1 : 1;
+                return DistanceToCamera.CompareTo(otherButton.DistanceToCamera);
             }
 
             throw new ArgumentException("Object is not an ElementButtonBase");
