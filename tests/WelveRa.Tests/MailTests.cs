@@ -1,7 +1,6 @@
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Http;
 using netDumbster.smtp;
 using Xunit;
 
@@ -38,27 +37,23 @@ namespace WelveRa.Tests
                 Assert.Contains("Content-Type: text/html", mail.Data);
                 Assert.Contains("<a href=\"" + MarkerUrl + "\">", mail.MessageParts[0].BodyData);
 
-                var template = Backend.Instance.S3Url + "/dravazaapplive/Mail/Template.html";
-                using (var client = new HttpClient())
+                Backend.Instance.Put("Mail/Template.html", null);
+                try
                 {
-                    client.DeleteAsync(template).Result.EnsureSuccessStatusCode();
-                    try
-                    {
-                        Send(app, "other@demo.example", "Marker sent to other");
-                        var alone = smtp.ReceivedEmail.Single(m => m.ToAddresses[0].Address == "other@demo.example");
-                        Assert.Equal(MarkerUrl, alone.MessageParts[0].BodyData.Trim());
-
-                        // The bucket not reachable at all: the same.
-                        WelveRa.Backend.S3ClientBuilder.ServiceUrl = "http://127.0.0.1:" + Backend.FreePort();
-                        Send(app, "third@demo.example", "Marker sent to third");
-                        var offline = smtp.ReceivedEmail.Single(m => m.ToAddresses[0].Address == "third@demo.example");
-                        Assert.Equal(MarkerUrl, offline.MessageParts[0].BodyData.Trim());
-                    }
-                    finally
-                    {
-                        Backend.Instance.Put("Mail/Template.html", File.ReadAllText(Path.Combine(Backend.Root, "stubs/bucket/Mail/Template.html")));
-                    }
+                    Send(app, "other@demo.example", "Marker sent to other");
+                    var alone = smtp.ReceivedEmail.Single(m => m.ToAddresses[0].Address == "other@demo.example");
+                    Assert.Equal(MarkerUrl, alone.MessageParts[0].BodyData.Trim());
                 }
+                finally
+                {
+                    Backend.Instance.Put("Mail/Template.html", File.ReadAllText(Path.Combine(Backend.Root, "stubs/bucket/Mail/Template.html")));
+                }
+
+                // The bucket not reachable at all: the same.
+                WelveRa.Backend.S3ClientBuilder.ServiceUrl = "http://127.0.0.1:" + Backend.FreePort();
+                Send(app, "third@demo.example", "Marker sent to third");
+                var offline = smtp.ReceivedEmail.Single(m => m.ToAddresses[0].Address == "third@demo.example");
+                Assert.Equal(MarkerUrl, offline.MessageParts[0].BodyData.Trim());
             }
         }
 

@@ -65,10 +65,10 @@ namespace WelveRa.Backend.Loaders
             {
                 Debug.LogError("No thumbnail found. Path: "+response.Key);
             }
-            // The response key matches the dictionary key because both are built from the same
-            // path string.
             else if (_cases.TryGetValue(response.Key, out var currentCase))
             {
+                // The response key matches the dictionary key because both are built from the same
+                // path string.
                 currentCase.SetSprite(DownloadUtil.MakeSpriteFromStream(response.ResponseStream));
             }
 

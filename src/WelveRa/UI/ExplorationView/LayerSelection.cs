@@ -84,10 +84,9 @@ namespace WelveRa.UI.ExplorationView
         {
             if (isInstant)
             {
-                // Setting isOn fires OnExpandToggleClicked, which starts an animated close; _step
-                // is set back to 1 after it so the instant close holds.
+                // Setting isOn fires OnExpandToggleClicked, which starts an animated close; Reset
+                // therefore sets _step back to 1 after this runs.
                 _expandToggle.isOn = false;
-                _step = 1;
                 _scrollViewLayoutElement.minHeight = 0;
                 return;
             }
@@ -116,9 +115,9 @@ namespace WelveRa.UI.ExplorationView
 
         private void Reset()
         {
-            // Stops any running animation so the instant close holds.
-            _step = 1;
             CloseSelectionList(true);
+            // Stops any running animation, also the one the instant close starts, so it holds.
+            _step = 1;
 
             foreach (var activeToggle in _activeToggles)
             {
