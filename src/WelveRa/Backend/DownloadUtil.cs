@@ -53,12 +53,12 @@ namespace WelveRa.Backend {
             }
         }
 
-        public static void LoadJsonFile<TM>(IAmazonS3 client, string bucketName, string pathToSeach, string fileName, Action<TM> jsonLoadedCallback) {
-            LoadFile(client, bucketName, pathToSeach, fileName, response => {
+        public static void LoadJsonFile<TM>(IAmazonS3 client, string bucketName, string pathToSearch, string fileName, Action<TM> jsonLoadedCallback) {
+            LoadFile(client, bucketName, pathToSearch, fileName, response => {
                 // A missing file yields default(TM), which is null for reference types, rather
                 // than an exception.
                 if (response == null || response.ResponseStream == null) {
-                    Debug.LogWarning("No \"" + fileName + "\" file found in: " + pathToSeach);
+                    Debug.LogWarning("No \"" + fileName + "\" file found in: " + pathToSearch);
                     jsonLoadedCallback.Invoke(default(TM));
                     return;
                 }
@@ -77,16 +77,16 @@ namespace WelveRa.Backend {
         /// fileExtension is matched as any key suffix. The first match directly under the prefix
         /// wins, because the delimiter keeps deeper keys out of the listing.
         /// </summary>
-        public static void LoadFile(IAmazonS3 client, string bucketName, string pathToSeach, string fileExtension, Action<GetObjectResponse> fileLoadedCallback) {
+        public static void LoadFile(IAmazonS3 client, string bucketName, string pathToSearch, string fileExtension, Action<GetObjectResponse> fileLoadedCallback) {
             ListObjectsRequest listObjectsRequest = new ListObjectsRequest() {
                 BucketName = bucketName,
-                Prefix = pathToSeach,
+                Prefix = pathToSearch,
                 Delimiter = "/",
             };
 
             client.ListObjectsAsync(listObjectsRequest, callback => {
                 if (callback.Response == null) {
-                    Debug.LogWarning("Listing " + pathToSeach + " failed: " + callback.Exception.Message);
+                    Debug.LogWarning("Listing " + pathToSearch + " failed: " + callback.Exception.Message);
                     fileLoadedCallback.Invoke(null);
                     return;
                 }
@@ -100,7 +100,7 @@ namespace WelveRa.Backend {
                 }
 
                 if (s3Object == null) {
-                    Debug.LogWarning("No file ending in '" + fileExtension + "' exists in " + pathToSeach);
+                    Debug.LogWarning("No file ending in '" + fileExtension + "' exists in " + pathToSearch);
                     fileLoadedCallback.Invoke(null);
                     return;
                 }

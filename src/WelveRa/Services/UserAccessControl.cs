@@ -52,10 +52,10 @@ namespace WelveRa.Services
 			_onUserAccessManifestsReady = OnUserAccessManifestsReady;
 
 			Debug.Log("Getting User Access Categories");
-			GetCategories(OnRecievedCatagories, LogErrorMessage);
+			GetCategories(OnReceivedCategories, LogErrorMessage);
 
 		}
-		public void OnRecievedCatagories(List<CategoryManifest> categories)
+		public void OnReceivedCategories(List<CategoryManifest> categories)
 		{
 			AccessCategoryManifests = (List<CategoryManifest>)categories;
 			Debug.Log("Getting User Access Cases");
@@ -64,10 +64,10 @@ namespace WelveRa.Services
 				// The counter rises once per category before its request and falls once per
 				// answer. With no categories the ready callback is never called.
 				_caseListsToDownload += 1;
-				GetCases(category, OnRecievedCases, LogErrorMessage);
+				GetCases(category, OnReceivedCases, LogErrorMessage);
 			}
 		}
-		public void OnRecievedCases(List<CaseManifest> cases)
+		public void OnReceivedCases(List<CaseManifest> cases)
 		{
 			// An empty list has no first entry to match a category by.
 			if (cases.Count == 0) return;
@@ -96,10 +96,10 @@ namespace WelveRa.Services
 			}
 			
 			_caseListsToDownload--;
-			OnRecievedCasesCallback();
+			OnReceivedCasesCallback();
 		}
 
-		void OnRecievedCasesCallback()
+		void OnReceivedCasesCallback()
 		{			
 			if(_caseListsToDownload != 0)
 				return;
@@ -108,7 +108,7 @@ namespace WelveRa.Services
 			if (_onUserAccessManifestsReady != null)
 				_onUserAccessManifestsReady();
 		}
-		public void OnRecievedCaseAccess(List<CaseAccess> caseAccess)
+		public void OnReceivedCaseAccess(List<CaseAccess> caseAccess)
 		{
 			CaseAccess = caseAccess;
 		
@@ -122,7 +122,7 @@ namespace WelveRa.Services
 			if(error.Type == ErrorMessage.ErrorType.NoCasesInCategory)
 			{
 				_caseListsToDownload--;
-				OnRecievedCasesCallback();
+				OnReceivedCasesCallback();
 				return;
 			}
 

@@ -52,14 +52,14 @@ namespace WelveRa.Backend.Loaders
             }
         }
 
-        private void Callback(AmazonServiceResult<GetObjectRequest, GetObjectResponse> responseobject)
+        private void Callback(AmazonServiceResult<GetObjectRequest, GetObjectResponse> responseObject)
         {
-            GetObjectResponse response = responseobject.Response;
+            GetObjectResponse response = responseObject.Response;
 
 
             if (response == null)
             {
-                Debug.LogError("Request failed. no response for key: " + responseobject.Request.Key);
+                Debug.LogError("Request failed. no response for key: " + responseObject.Request.Key);
                 // An empty array still counts as a finished item for callers that track
                 // completion.
                 _bundleReady(new byte[0]);

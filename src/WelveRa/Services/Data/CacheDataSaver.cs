@@ -88,8 +88,8 @@ namespace WelveRa.Services.Data
         {
             var thumbnailPath = CachePaths.GetThumbnailFilePath(@case);
 
-            var thumbNail = @case.GetSprite()?.texture;
-            SaveTextureToDisk(thumbnailPath, thumbNail);
+            var thumbnail = @case.GetSprite()?.texture;
+            SaveTextureToDisk(thumbnailPath, thumbnail);
         }
 
         public static void AddCaseContent(ICase @case)

@@ -13,7 +13,7 @@ namespace WelveRa.Services.Data
     public class EmbeddedDataService : IDataLoader
     {
         // Constants
-        private static readonly string[] EmbededCategories = {"Buildings","Energy", "Environment & Health", "Planning & Urban Design", "Transport", "Water"};
+        private static readonly string[] EmbeddedCategories = {"Buildings","Energy", "Environment & Health", "Planning & Urban Design", "Transport", "Water"};
         /// <summary>
         /// Key is the category name, value is the names of the embedded case folders. Nothing in
         /// this file fills it.
@@ -38,10 +38,10 @@ namespace WelveRa.Services.Data
         /// </summary>
         public void GetCategoryManifests(Action<float> onProgress, Action<List<CategoryManifest>> onCategoryManifestsReady)
         {
-            string[] categoryPaths = new string[EmbededCategories.Length];
-            for (int i = 0; i < EmbededCategories.Length; i++)
+            string[] categoryPaths = new string[EmbeddedCategories.Length];
+            for (int i = 0; i < EmbeddedCategories.Length; i++)
             {
-                var category = EmbededCategories[i];
+                var category = EmbeddedCategories[i];
                 // Path pattern: prefix, then categories directory, then category name, then
                 // /Manifest.json.
                 categoryPaths[i] = _folderPrefix+Locations.CategoriesDirectory+category +"/Manifest.json";

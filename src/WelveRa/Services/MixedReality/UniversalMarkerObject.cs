@@ -278,7 +278,7 @@ namespace WelveRa.Services.MixedReality
 			_trackingHandler.ResetOnTrackingCallback();
 		}
 
-		public void OntrackingEnabled()
+		public void OnTrackingEnabled()
 		{
 			_trackingHandler.OnTrackingEnabled();
 		}

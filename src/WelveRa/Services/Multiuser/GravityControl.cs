@@ -5,7 +5,7 @@ namespace WelveRa.Services.Multiuser
     public class GravityControl : MonoBehaviour
     {
         private const float RANGE = 10;
-        private const float CAMERAA_HEIGHT = 1.5f;
+        private const float CAMERA_HEIGHT = 1.5f;
         private const float LERP_SPEED = 2;
         private float _scalingRatio = 1;
 
@@ -26,7 +26,7 @@ namespace WelveRa.Services.Multiuser
 
             if (Physics.Raycast(ray, out RaycastHit hit, RANGE))
             {
-                endPoint = hit.point + Vector3.up * (CAMERAA_HEIGHT * _scalingRatio);
+                endPoint = hit.point + Vector3.up * (CAMERA_HEIGHT * _scalingRatio);
             }
 
             // using lerp to avoid step-like behaviour

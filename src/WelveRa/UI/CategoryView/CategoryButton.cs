@@ -50,10 +50,10 @@ namespace WelveRa.UI.CategoryView
             string displayName = ConvertCategoryToDisplayName(_category.Name);
 
             SetHeader(displayName);
-            SetButtonInteractible(_category);
+            SetButtonInteractable(_category);
         }
 
-        private void SetButtonInteractible(ICategory category)
+        private void SetButtonInteractable(ICategory category)
         {
             Button button = GetComponentInChildren<Button>(true);
             button.interactable = !category.GetManifest().IsEmpty;

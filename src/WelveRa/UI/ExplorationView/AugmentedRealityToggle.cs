@@ -79,7 +79,7 @@ namespace WelveRa.UI.ExplorationView
 
             _elementButtonHandler.Hide();
 
-            _universalMarkerObject.OntrackingEnabled();
+            _universalMarkerObject.OnTrackingEnabled();
             _mixedRealityService.SetARHandheld(true);
 
             _explorationView.OnARActivated();
