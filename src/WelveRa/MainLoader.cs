@@ -16,7 +16,7 @@ namespace WelveRa
             SceneManager.LoadSceneAsync((int) Scenes.Main, LoadSceneMode.Additive);
         }
 
-        private void SceneManagerOnSceneLoaded(Scene arg0, LoadSceneMode loadSceneMode)
+        private void SceneManagerOnSceneLoaded(Scene scene, LoadSceneMode loadSceneMode)
         {
             // Handler unsubscribes on the first scene loaded, so any later scene load leaves this
             // untouched.

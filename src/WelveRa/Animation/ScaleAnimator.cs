@@ -52,8 +52,8 @@ namespace WelveRa.Animation {
             StartAnimation();
         }
 
-        private void OnAnimationUpdate(Vector3 vector3) {
-            transform.localScale = vector3;
+        private void OnAnimationUpdate(Vector3 scale) {
+            transform.localScale = scale;
         }
 
     }

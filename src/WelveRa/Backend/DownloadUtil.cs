@@ -122,7 +122,7 @@ namespace WelveRa.Backend {
                 Prefix = filePath,
             };
             // Callbacks run on Unity's main thread, so onResult may touch scene objects.
-            var ao = new AsyncOptions { ExecuteCallbackOnMainThread = true };
+            var asyncOptions = new AsyncOptions { ExecuteCallbackOnMainThread = true };
             amazonS3Client.ListObjectsAsync(listObjectsRequest, response => {
                 if (response == null || response.Response == null) {
                     onResult.Invoke(false);
@@ -131,7 +131,7 @@ namespace WelveRa.Backend {
                     // matches "a/bc".
                     onResult.Invoke(response.Response.S3Objects.Count > 0);
                 }
-            }, ao);
+            }, asyncOptions);
         }
 
         /// <summary>

@@ -28,10 +28,10 @@ namespace WelveRa.Interaction
         {
             if (!_isInputEnabled) return;
 
-            var fingerTouch = IsSingleTouch();
+            var singleTouch = IsSingleTouch();
             var multiTouch = IsMultiTouch();
 
-            if (fingerTouch && Input.GetTouch(0).phase == TouchPhase.Moved)
+            if (singleTouch && Input.GetTouch(0).phase == TouchPhase.Moved)
             {
                 var touch = Input.GetTouch(0);
                 // FixedTouchDelta is used in place of the raw delta throughout, so rotation, zoom

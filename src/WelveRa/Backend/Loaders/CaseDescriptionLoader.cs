@@ -81,9 +81,9 @@ namespace WelveRa.Backend.Loaders
             // callback is ever called.
             if (_caseCount == _cases.Count)
             {
-                foreach (var cas in _cases.Values)
+                foreach (var loadedCase in _cases.Values)
                 {
-                    _iCases.Add(cas);
+                    _iCases.Add(loadedCase);
                 }
                 _onProgress(1f);
                 _onCaseContentReady(_iCases);

@@ -63,7 +63,7 @@ namespace WelveRa.Services.Data
             request.AddAccessCategoryManifests(ServiceLocator.UserAccessService.AccessCategoryManifests);
             
             // Get Embedded categories manifests
-            _embeddedLoader.GetCategoryManifests(meh => { }, (list) =>
+            _embeddedLoader.GetCategoryManifests(progress => { }, (list) =>
                 {
                     request.AddEmbeddedCategoryManifests(list);
 
@@ -77,7 +77,7 @@ namespace WelveRa.Services.Data
         private void GetEmbeddedCategories(CategoryContentRequest request)
         {
           // The progress callback is ignored here. Only completion moves the chain on.
-          _cacheLoader.GetCategoryManifests(meh => { }, (list) =>
+          _cacheLoader.GetCategoryManifests(progress => { }, (list) =>
                 {
                     request.AddCachedCategoryManifests(list);
 

@@ -81,14 +81,14 @@ namespace WelveRa.Services.MixedReality
 			ServiceLocator.GetModelInteraction().EnableInput(true);
 		}
 
-		private void OnCameraPosProgress(Vector3 obj)
+		private void OnCameraPosProgress(Vector3 position)
 		{
-			_cameraTransform.position = obj;
+			_cameraTransform.position = position;
 		}
 
-		private void OnCameraRotProgress(Quaternion obj)
+		private void OnCameraRotProgress(Quaternion rotation)
 		{
-			_cameraTransform.rotation = obj;
+			_cameraTransform.rotation = rotation;
 		}
 
 		public void Reset()
@@ -211,9 +211,9 @@ namespace WelveRa.Services.MixedReality
 			_floatTweener.Start(0f, 1f, OnTrackingFoundProgress, null).WithDuration(0.8f);
 		}
 
-		private void OnTrackingFoundProgress(float obj)
+		private void OnTrackingFoundProgress(float progress)
 		{
-			var newScale = new Vector3(1f, obj, 1f);
+			var newScale = new Vector3(1f, progress, 1f);
 			_universalMarker.transform.localScale = newScale;
 		}
 

@@ -156,10 +156,10 @@ namespace WelveRa.Services.Multiuser
 
         #endregion
 
-        private void OnPointerChanged(bool b)
+        private void OnPointerChanged(bool pointerState)
         {
-            _pointerState = b;
-            _avatarPointer.EnablePointer(b);
+            _pointerState = pointerState;
+            _avatarPointer.EnablePointer(pointerState);
         }
 
         private void BroadcastUpdate()

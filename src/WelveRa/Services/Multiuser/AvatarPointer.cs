@@ -113,9 +113,9 @@ namespace WelveRa.Services.Multiuser
 
         private void SetLineEndPoint(Vector3 position)
         {
-            var vector = GetLerpedValue(position);
-            _lineRenderer.SetPosition(1, vector);
-            _pointerEnd.transform.position = vector;
+            var lerpedPosition = GetLerpedValue(position);
+            _lineRenderer.SetPosition(1, lerpedPosition);
+            _pointerEnd.transform.position = lerpedPosition;
         }
 
         private void SetLineStartingPoint()

@@ -218,9 +218,9 @@ namespace WelveRa.UI.CaseView
 			_skipLoading = false;
 		}
 
-		private void OnCaseDownloadProgress(float obj)
+		private void OnCaseDownloadProgress(float progress)
 		{
-			_targetProgress = obj;
+			_targetProgress = progress;
 		}
 
 		private void Update()
@@ -294,9 +294,9 @@ namespace WelveRa.UI.CaseView
 			}
 		}
 
-		private void OnProgress(float f)
+		private void OnProgress(float scale)
 		{
-			_downloadFinished.transform.localScale = Vector3.one * f;
+			_downloadFinished.transform.localScale = Vector3.one * scale;
 		}
 
 		private void OpenCase()

@@ -351,9 +351,9 @@ namespace WelveRa.UI.CaseView
         /// </summary>
         private void Reset()
         {
-            foreach (GameObject t in _caseButtonInstances)
+            foreach (GameObject caseButtonInstance in _caseButtonInstances)
             {
-                Destroy(t);
+                Destroy(caseButtonInstance);
             }
 
             _caseButtonInstances.Clear();

@@ -115,7 +115,7 @@ namespace WelveRa.UI.CategoryView
 
             DataService dataService = ServiceLocator.GetDataService();
 
-            System.Action<float> onProgress = (float m) => {
+            System.Action<float> onProgress = (float progress) => {
 
             };
 
@@ -135,9 +135,9 @@ namespace WelveRa.UI.CategoryView
 
             // Buttons are destroyed but left in _categoryButtons; OnCategoriesReceived destroys
             // them again and clears the list before adding new ones.
-            foreach (GameObject t in _categoryButtons)
+            foreach (GameObject button in _categoryButtons)
             {
-                Destroy(t);
+                Destroy(button);
             }
 
             TopbarMenu.ShowBackButton();
@@ -156,9 +156,9 @@ namespace WelveRa.UI.CategoryView
         private void OnCategoriesReceived(List<ICategory> categories)
         {
             // Clear scroll-list
-            foreach (GameObject t in _categoryButtons)
+            foreach (GameObject button in _categoryButtons)
             {
-                Destroy(t);
+                Destroy(button);
             }
             _categoryButtons.Clear();
 

@@ -62,9 +62,9 @@ namespace WelveRa.UI.ExplorationView
             base.Hide();
         }
 
-        private void OnToggleValueChanged(bool arg0)
+        private void OnToggleValueChanged(bool isOn)
         {
-            if (arg0)
+            if (isOn)
             {
                 EnableAugmentedReality();
                 return;

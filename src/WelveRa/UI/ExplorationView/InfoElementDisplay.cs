@@ -61,14 +61,14 @@ namespace WelveRa.UI.ExplorationView
             _scaleTweener.Start(Vector3.zero, Vector3.one, OnScaleProgress);
         }
 
-        private void OnPositionProgress(Vector3 vector3)
+        private void OnPositionProgress(Vector3 position)
         {
-            transform.localPosition = vector3;
+            transform.localPosition = position;
         }
 
-        private void OnScaleProgress(Vector3 vector3)
+        private void OnScaleProgress(Vector3 scale)
         {
-            transform.localScale = vector3;
+            transform.localScale = scale;
         }
 
         /// <summary>

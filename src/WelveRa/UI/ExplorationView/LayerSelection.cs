@@ -36,9 +36,9 @@ namespace WelveRa.UI.ExplorationView
             _expandToggle.onValueChanged.AddListener(OnExpandToggleClicked);
         }
 
-        private void OnExpandToggleClicked(bool arg0)
+        private void OnExpandToggleClicked(bool isOn)
         {
-            if (arg0)
+            if (isOn)
             {
                 OpenSelectionList();
             }

@@ -26,9 +26,9 @@ namespace WelveRa.UI.ExplorationView
             toggle.onValueChanged.AddListener(OnValueChanged);
         }
 
-        private void OnValueChanged(bool arg0)
+        private void OnValueChanged(bool isOn)
         {
-            _onTogglePressedAction?.Invoke(arg0, _layer);
+            _onTogglePressedAction?.Invoke(isOn, _layer);
         }
     }
 }

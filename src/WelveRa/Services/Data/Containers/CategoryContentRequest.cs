@@ -113,27 +113,27 @@ namespace WelveRa.Services.Data.Containers {
 
             // Test if empty
             foreach (var c in _categories) {
-                var man = c.GetManifest();
+                var manifest = c.GetManifest();
                 var isEmpty = true;
 
                 CategoryManifest cache = null, access = null, embedded = null;
 
                 foreach (var m in CacheCategoryManifests) {
-                    if (!m.Name.Equals(man.Name)) continue;
+                    if (!m.Name.Equals(manifest.Name)) continue;
 
                     cache = m;
                     break;
                 }
 
                 foreach (var m in AccessCategoryManifests) {
-                    if (!m.Name.Equals(man.Name)) continue;
+                    if (!m.Name.Equals(manifest.Name)) continue;
 
                     access = m;
                     break;
                 }
 
                 foreach (var m in EmbeddedCategoryManifests) {
-                    if (!m.Name.Equals(man.Name)) continue;
+                    if (!m.Name.Equals(manifest.Name)) continue;
 
                     embedded = m;
                     break;
@@ -145,7 +145,7 @@ namespace WelveRa.Services.Data.Containers {
                 // an empty list.
                 if (access != null && access.Cases != null) isEmpty = false;
 
-                man.IsEmpty = isEmpty;
+                manifest.IsEmpty = isEmpty;
             }
 
             _onCategoryContentReady(_categories);
