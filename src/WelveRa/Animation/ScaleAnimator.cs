@@ -18,19 +18,19 @@ namespace WelveRa.Animation {
         public void StartAnimation() {
             _isAnimating = true;
 
-            var normalScale = Vector3.one * 1.3f;
+            var targetScale = Vector3.one * 1.3f;
 
             // Alternates targets: above unit scale it shrinks back to 1, otherwise it grows to
             // 1.3.
             if (transform.localScale.sqrMagnitude> Vector3.one.sqrMagnitude) {
-                normalScale = Vector3.one;
+                targetScale = Vector3.one;
             }
 
             _tweener = new Vector3Tweener();
             _tweener.Duration = _duration;
             _tweener.AnimationCurve = _animationCurve;
 
-            _tweener.Start(transform.localScale, normalScale,
+            _tweener.Start(transform.localScale, targetScale,
                 OnAnimationUpdate,
                 OnFinished);
         }

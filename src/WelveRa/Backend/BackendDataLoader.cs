@@ -73,8 +73,8 @@ namespace WelveRa.Backend {
             if (!CheckInternet("GetCaseAssetContent", onProgress, onCaseDataReady)) {
                 return;
             }
-            var caseDescriptionLoader = new CaseAssetDownloader(_bucketName);
-            caseDescriptionLoader.DownloadAssets(@case, onProgress, onCaseDataReady);
+            var caseAssetDownloader = new CaseAssetDownloader(_bucketName);
+            caseAssetDownloader.DownloadAssets(@case, onProgress, onCaseDataReady);
         }
 
         /// <summary>

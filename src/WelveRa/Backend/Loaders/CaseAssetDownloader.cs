@@ -60,7 +60,7 @@ namespace WelveRa.Backend.Loaders
             // Need to always load this, as there are several fallbacks if we are not VR / Eq capable
             _itemsToDownload++;
             var caseElementLoader = new CaseElementsLoader(_s3Client, _bucketName);
-            caseElementLoader.GetCases(_manifest, OnCaseAssetsDownloaded);
+            caseElementLoader.GetCaseElements(_manifest, OnCaseElementsDownloaded);
             
         }
 
@@ -76,7 +76,7 @@ namespace WelveRa.Backend.Loaders
             OnAssetFinished();
         }
 
-        private void OnCaseAssetsDownloaded(CaseElementContainer caseElements)
+        private void OnCaseElementsDownloaded(CaseElementContainer caseElements)
         {
             _container.SetCaseElements(caseElements);
             OnAssetFinished();

@@ -22,7 +22,8 @@ namespace WelveRa.Backend.Loaders
         private System.Action<CaseElementContainer> _onCaseElementsReady;
         private System.Action<Texture2D[]> _onImagesReady;
         /// <summary>
-        /// The counter fields are never reset, so one instance handles a single GetCases call.
+        /// The counter fields are never reset, so one instance handles a single GetCaseElements
+        /// call.
         /// </summary>
         private int _imagesToLoad;
         private List<Texture2D> _loadedImages;
@@ -37,7 +38,7 @@ namespace WelveRa.Backend.Loaders
             _bucketName = bucketName;
         }
 
-        public void GetCases(CaseManifest caseManifest, System.Action<CaseElementContainer> onCaseElementsReady)
+        public void GetCaseElements(CaseManifest caseManifest, System.Action<CaseElementContainer> onCaseElementsReady)
         {
             _onCaseElementsReady = onCaseElementsReady;
             _elementContainer = new CaseElementContainer();

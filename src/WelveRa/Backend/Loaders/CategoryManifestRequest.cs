@@ -13,22 +13,22 @@ namespace WelveRa.Backend.Loaders
     {
         private readonly IAmazonS3 _amazonClient;
         private readonly string _bucketName;
-        private readonly string _categoryName;
+        private readonly string _categoryPath;
         private readonly System.Action<CategoryManifest> _onFinishedCallback;
         private CategoryManifest _loadedManifest;
 
-        public CategoryManifestRequest(IAmazonS3 amazonClient, string bucketName, string categoryName, System.Action<CategoryManifest> onFinishedCallback)
+        public CategoryManifestRequest(IAmazonS3 amazonClient, string bucketName, string categoryPath, System.Action<CategoryManifest> onFinishedCallback)
         {
             _amazonClient = amazonClient;
             _bucketName = bucketName;
-            _categoryName = categoryName;
+            _categoryPath = categoryPath;
             _onFinishedCallback = onFinishedCallback;
             
         }
 
         public void StartDownload()
         {
-            DownloadUtil.LoadJsonFile<CategoryManifest>(_amazonClient, _bucketName, _categoryName, "Manifest.json", OnManifestDownloaded);
+            DownloadUtil.LoadJsonFile<CategoryManifest>(_amazonClient, _bucketName, _categoryPath, "Manifest.json", OnManifestDownloaded);
         }
 
         private void OnManifestDownloaded(CategoryManifest manifest)

@@ -148,14 +148,14 @@ namespace WelveRa.Services.Data
         }
 
         private static void SaveEquirectangularImagesToDisk(CaseElementContainer elementContainer,
-                                                            string caseDirectoryPath)
+                                                            string caseElementsDirectoryPath)
         {
             if (elementContainer.EquirectangularElements == null)
             {
                 return;
             }
             
-            var equirectangularImagesDirectoryPath = Path.Combine(caseDirectoryPath, Locations.EquirectangularImageDirectory);
+            var equirectangularImagesDirectoryPath = Path.Combine(caseElementsDirectoryPath, Locations.EquirectangularImageDirectory);
             Directory.CreateDirectory(equirectangularImagesDirectoryPath);
 
             foreach (var equirectangularElement in elementContainer.EquirectangularElements)

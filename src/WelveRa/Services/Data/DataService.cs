@@ -69,12 +69,12 @@ namespace WelveRa.Services.Data
 
                     // Steps run in a chain: embedded manifests, then cached manifests, then the
                     // merge. Each step starts from the previous step's callback.
-                    GetEmbeddedCategories(request);
+                    GetCachedCategoryManifests(request);
                 }
             );
         }
         
-        private void GetEmbeddedCategories(CategoryContentRequest request)
+        private void GetCachedCategoryManifests(CategoryContentRequest request)
         {
           // The progress callback is ignored here. Only completion moves the chain on.
           _cacheLoader.GetCategoryManifests(progress => { }, (list) =>
@@ -267,7 +267,7 @@ namespace WelveRa.Services.Data
         // List removes the element u are removing and can't get a working "RemoveAll()" clause without re-coding everything
         // so this messy-looking iteration looks through the "toRemoveFrom" list and removes any casemanifest if the same
         // casemanifest in the other list ("reference" list) is newer than it. Gross!
-        private void RemoveNewerCases(ref List<CaseManifest> toRemoveFrom, ref List<CaseManifest> reference)
+        private void RemoveOutdatedCases(ref List<CaseManifest> toRemoveFrom, ref List<CaseManifest> reference)
         {
             // When an item is removed, i-- keeps the index on the next element, which has shifted
             // into slot i. After the first name match the inner loop breaks, so only the first
@@ -308,8 +308,8 @@ namespace WelveRa.Services.Data
             }
         }
 
-        // As "RemoveNewerCases", but returns the cases instead of removing them
-        private List<CaseManifest> FindNewerCases(List<CaseManifest> toFindIn, List<CaseManifest> reference)
+        // As "RemoveOutdatedCases", but returns the cases instead of removing them
+        private List<CaseManifest> FindOutdatedCases(List<CaseManifest> toFindIn, List<CaseManifest> reference)
         {
             // This finds items from toFindIn that reference has a newer version of. Neither list
             // is changed.
@@ -339,17 +339,17 @@ namespace WelveRa.Services.Data
             
             // For every one of the given manifests, check if the same case is on the cache or embed with a newer version
             List<CaseManifest> embeddedManifests = new List<CaseManifest>(_tempEmbeddedCaseManifests);
-            RemoveNewerCases(ref embeddedManifests, ref _tempCachedCaseManifests); // Removes any duplicate manifests with lower version number
-            RemoveNewerCases(ref embeddedManifests, ref manifests);
+            RemoveOutdatedCases(ref embeddedManifests, ref _tempCachedCaseManifests); // Removes any duplicate manifests with lower version number
+            RemoveOutdatedCases(ref embeddedManifests, ref manifests);
 
             List<CaseManifest> cachedManifests = new List<CaseManifest>(_tempCachedCaseManifests);
             RemoveDuplicateCases(ref cachedManifests, ref embeddedManifests);
-            // This must run before the RemoveNewerCases call below it, because that call removes
+            // This must run before the RemoveOutdatedCases call below it, because that call removes
             // the same cases from cachedManifests.
-            List<CaseManifest> cachedManifestsToDelete = FindNewerCases(cachedManifests, manifests); // We call this "toDelete" as we can then delete the outdated case's cached assets after the descriptions are downloaded.
+            List<CaseManifest> cachedManifestsToDelete = FindOutdatedCases(cachedManifests, manifests); // We call this "toDelete" as we can then delete the outdated case's cached assets after the descriptions are downloaded.
 
             // Then remove the given cases for which there are older versions on the cache/embeds
-            RemoveNewerCases(ref cachedManifests, ref manifests);
+            RemoveOutdatedCases(ref cachedManifests, ref manifests);
             
             // The backend list gets only cases not already served from the embedded files or the
             // cache.

@@ -12,42 +12,42 @@ namespace WelveRa.Services.Data
     public class DebugDataLoader : IDataLoader
     {
         // members
-        private readonly IDataLoader _dataService;
+        private readonly IDataLoader _dataLoader;
         
         // Constructor
         public DebugDataLoader(IDataLoader dataLoader)
         {
-            _dataService = dataLoader;
+            _dataLoader = dataLoader;
         }
 
         public void GetCategoryManifests(Action<float> onProgress, Action<List<CategoryManifest>> onCategoryManifestsReady)
         {
             Debug.Log(GetType().Name + ".GetCategoryManifests()");
-            _dataService.GetCategoryManifests(onProgress, onCategoryManifestsReady);
+            _dataLoader.GetCategoryManifests(onProgress, onCategoryManifestsReady);
         }
 
         public void GetCategoryContent(List<CategoryManifest> manifests, Action<float> onProgress, Action<List<ICategory>> onCategoryContentReady)
         {
             Debug.Log(GetType().Name + ".GetCategoryContent()");
-            _dataService.GetCategoryContent(manifests, onProgress, onCategoryContentReady);
+            _dataLoader.GetCategoryContent(manifests, onProgress, onCategoryContentReady);
         }
 
         public void GetCaseManifests(ICategory category, Action<float> onProgress, Action<List<CaseManifest>> onCaseManifestsReady)
         {
             Debug.Log(GetType().Name + ".GetCaseManifests()");
-            _dataService.GetCaseManifests(category, onProgress, onCaseManifestsReady);
+            _dataLoader.GetCaseManifests(category, onProgress, onCaseManifestsReady);
         }
 
         public void GetCaseDescriptionContent(List<CaseManifest> manifests, Action<float> onProgress, Action<List<ICase>> onCaseDescriptionsReady)
         {
             Debug.Log(GetType().Name + ".GetCaseDescriptionContent()");
-            _dataService.GetCaseDescriptionContent(manifests, onProgress, onCaseDescriptionsReady);
+            _dataLoader.GetCaseDescriptionContent(manifests, onProgress, onCaseDescriptionsReady);
         }
 
         public void GetCaseAssetContent(ICase @case, Action<float> onProgress, Action onCaseDataReady)
         {
             Debug.Log(GetType().Name + ".GetCaseAssetContent()");
-            _dataService.GetCaseAssetContent(@case, onProgress, onCaseDataReady);
+            _dataLoader.GetCaseAssetContent(@case, onProgress, onCaseDataReady);
         }
     }
 }

@@ -46,7 +46,7 @@ namespace WelveRa.UI.EquirectangularView
             // texture and position.
             if (_equirectangularViewSphere == null)
             {
-                CreateSphereAndSetImage();
+                CreateSphere();
             }
 
             Texture2D image = equirectangularElement.GetEquirectangularImage();
@@ -54,7 +54,7 @@ namespace WelveRa.UI.EquirectangularView
             OnLoadingFinished();
         }
 
-        private void CreateSphereAndSetImage()
+        private void CreateSphere()
         {
             IMixedRealityService service = ServiceLocator.GetMixedRealityService();
             Transform cameraTransform = service.GetCameraTransform();

@@ -53,7 +53,7 @@ namespace WelveRa.UI.ExplorationView
         /// True once the view has been hidden; a following Show then starts listening again
         /// straight away because the case content is already loaded.
         /// </summary>
-        private bool _isHiddenTest;
+        private bool _wasHidden;
 
         private UniversalMarkerObject UniversalMarkerObject
         {
@@ -70,7 +70,7 @@ namespace WelveRa.UI.ExplorationView
 
         protected override void HideView()
         {
-            _isHiddenTest = true;
+            _wasHidden = true;
 
             if (_networkService != null)
             {
@@ -118,7 +118,7 @@ namespace WelveRa.UI.ExplorationView
 
             // On the first show after ShowCase this is false, and listening begins in
             // LoadCaseContent once the assets are ready.
-            if (_isHiddenTest)
+            if (_wasHidden)
             {
                 _networkService.StartListening(_activeCase.Name, _avatarPrefab);
 
@@ -140,7 +140,7 @@ namespace WelveRa.UI.ExplorationView
         {
             // Cleared before Show so Show does not start listening before the case content has
             // loaded.
-            _isHiddenTest = false;
+            _wasHidden = false;
 
             // Must run before _activeCase is replaced, so the asset bundles of the previous case
             // are the ones unloaded.

@@ -26,12 +26,12 @@ namespace WelveRa.UI.NavigationView
             // Posters are parented under the model's first child, not the model root, so the model
             // must have at least one child. Passing false keeps the prefab's local position,
             // rotation and scale relative to that child.
-            var poster = Instantiate(_infoElementPosterPrefab, parent.transform.GetChild(0), false);
-            var posterHandler = poster.GetComponent<InfoElementPoster>();
-            posterHandler.SetContent(infoElement);
+            var posterObject = Instantiate(_infoElementPosterPrefab, parent.transform.GetChild(0), false);
+            var poster = posterObject.GetComponent<InfoElementPoster>();
+            poster.SetContent(infoElement);
             // Tracked so Hide can remove every poster, since spawning again without hiding adds to
             // the existing ones.
-            _infoElementPosters.Add(posterHandler);
+            _infoElementPosters.Add(poster);
         }
 
         public override void Hide()

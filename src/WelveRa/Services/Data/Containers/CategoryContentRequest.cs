@@ -8,15 +8,15 @@ namespace WelveRa.Services.Data.Containers {
     /// over once all expected callbacks arrived.
     /// </summary>
     internal sealed class CategoryContentRequest {
-        private readonly IDataSaver _cacheService;
+        private readonly IDataSaver _cacheSaver;
         private int _categoryCallbackCount;
         private readonly Action<List<ICategory>> _onCategoryContentReady;
         private readonly Progress _progress;
         private readonly List<ICategory> _categories = new List<ICategory>();
 
 
-        public CategoryContentRequest(IDataSaver cacheService, Action<float> onProgress, Action<List<ICategory>> onCategoryContentReady) {
-            _cacheService = cacheService;
+        public CategoryContentRequest(IDataSaver cacheSaver, Action<float> onProgress, Action<List<ICategory>> onCategoryContentReady) {
+            _cacheSaver = cacheSaver;
             _progress = new Progress(onProgress);
             _onCategoryContentReady = onCategoryContentReady;
         }
@@ -69,7 +69,7 @@ namespace WelveRa.Services.Data.Containers {
         public void OnBackendCategoryContentReady(List<ICategory> categories) {
             foreach (var category in categories) {
                 // Only backend categories are passed to the cache saver.
-                _cacheService.AddCategory(category);
+                _cacheSaver.AddCategory(category);
             }
 
             _categories.AddRange(categories);
