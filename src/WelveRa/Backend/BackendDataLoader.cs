@@ -21,12 +21,12 @@ namespace WelveRa.Backend {
     /// results arrive through callbacks.
     /// </summary>
     public class BackendDataLoader : IDataLoader, IMailDataService {
-        const string BUCKET_URL = "https://s3.eu-central-1.amazonaws.com/dravazaapplive/";
+        const string BUCKET_URL = "https://s3.eu-central-1.amazonaws.com/" + S3Consts.BUCKET_NAME_LIVE + "/";
         const string NO_INTERNET_ERROR = "No internet Connection. Returning empty.";
         readonly string _bucketName;
       
         public BackendDataLoader() {
-            _bucketName = "dravazaapplive";
+            _bucketName = S3Consts.BUCKET_NAME_LIVE;
             Debug.Log("[BackendDataLoader] Using LIVE S3 Bucket: " + _bucketName);
         }
 

@@ -141,14 +141,14 @@ namespace WelveRa.Services
 			WWWForm form = new WWWForm();
 			form.AddField("email", username);
 			form.AddField("password", password);
-			Runnable.Run(GetAccessInfo<AccessToken>("gettoken", form, OnSuccess, OnError));
+			Runnable.Run(GetAccessInfo<AccessToken>(PostFunctions.GetToken, form, OnSuccess, OnError));
 		}
 
 		public void GetCategories(Action<List<CategoryManifest>> OnSuccess, Action<ErrorMessage> OnError)
 		{
 			WWWForm form = new WWWForm();
 			form.AddField("token", this.Token.Token);
-			Runnable.Run(GetAccessInfo<CategoryManifest>("getcategories", form, OnSuccess, OnError));
+			Runnable.Run(GetAccessInfo<CategoryManifest>(PostFunctions.GetCategories, form, OnSuccess, OnError));
 		}
 
 		public void GetCases(CategoryManifest category, Action<List<CaseManifest>> OnSuccess, Action<ErrorMessage> OnError)
@@ -156,7 +156,7 @@ namespace WelveRa.Services
 			WWWForm form = new WWWForm();
 			form.AddField("token", this.Token.Token);
 			form.AddField("categoryname", category.Name);
-			Runnable.Run(GetAccessInfo<CaseManifest>("getcases", form, OnSuccess, OnError));
+			Runnable.Run(GetAccessInfo<CaseManifest>(PostFunctions.GetCases, form, OnSuccess, OnError));
 		}
 
 		/// <summary>
@@ -175,7 +175,7 @@ namespace WelveRa.Services
 			}
 			form.AddField("categoryname", @case.Category);
 			form.AddField("casename", @case.Name);
-			Runnable.Run(GetAccessInfo<CaseAccess>("checkcaseaccess", form, OnSuccess, OnError));
+			Runnable.Run(GetAccessInfo<CaseAccess>(PostFunctions.GetCaseAccess, form, OnSuccess, OnError));
 		}
 
 		public void CheckCaseAccess(List<CaseManifest> caseManifests, Action<List<CaseManifest>> onSuccess, AccessToken token)

@@ -10,7 +10,7 @@ namespace WelveRa.UI
     /// </summary>
     internal sealed class LoginView : MonoBehaviour
     {
-        private const string GUEST_ACCOUNT = "guest.account@demo.example";
+        internal const string GUEST_ACCOUNT = "guest.account@demo.example";
 
         [SerializeField] private InputField _emailField;
         [SerializeField] private InputField _passwordField;

@@ -9,7 +9,6 @@ namespace WelveRa.Services.Multiuser
 {
     public class NetworkBroadcaster
     {
-        private const int _broadcastPort = 8888;
         public static string BroadcastAddress = "255.255.255.255";
         private readonly Socket _socket;
         private byte[] _fixedValuesBytes;
@@ -25,22 +24,23 @@ namespace WelveRa.Services.Multiuser
 
         private void AllocateBuffer()
         {
-            _fixedValuesBytes = new byte["USMULTI".Length + "DravazaApp".Length + 4 + 32];
-            _broadcastBuffer = new byte["USMULTI".Length + "DravazaApp".Length + 4 + 32 + 32 + 32 + 12 + 16 + 1];         
+            _fixedValuesBytes = new byte[NetworkConsts.HEADER.Length + NetUtility.IntLength + NetUtility.MaxStringLength];
+            _broadcastBuffer = new byte[NetworkConsts.HEADER.Length + NetUtility.IntLength + NetUtility.MaxStringLength * 3
+                + NetUtility.Vector3Length + NetUtility.QuaternionLength + NetUtility.BoolLength];         
 
             try
             {
-                Array.Copy(Encoding.ASCII.GetBytes("USMULTIDravazaApp"), 0, _fixedValuesBytes, 0, "USMULTIDravazaApp".Length);
+                Array.Copy(Encoding.ASCII.GetBytes(NetworkConsts.HEADER), 0, _fixedValuesBytes, 0, NetworkConsts.HEADER.Length);
 
                 var timeStampBytes = BitConverter.GetBytes(0);
                 if (BitConverter.IsLittleEndian)
                 {
                     Array.Reverse(timeStampBytes);
                 }
-                int offset = "USMULTIDravazaApp".Length;
-                Array.Copy(timeStampBytes, 0, _fixedValuesBytes, offset, 4);
-                offset += 4;
-                Array.Copy(NetUtility.SerializeString(NetUtility.GetDeviceName()), 0, _fixedValuesBytes, offset, 32);
+                int offset = NetworkConsts.HEADER.Length;
+                Array.Copy(timeStampBytes, 0, _fixedValuesBytes, offset, NetUtility.IntLength);
+                offset += NetUtility.IntLength;
+                Array.Copy(NetUtility.SerializeString(NetUtility.GetDeviceName()), 0, _fixedValuesBytes, offset, NetUtility.MaxStringLength);
             } catch (Exception e)
             {
                 UnityEngine.Debug.LogError(e.Message + e.StackTrace);
@@ -52,7 +52,7 @@ namespace WelveRa.Services.Multiuser
             FillBroadcastBuffer(caseName, userName, position,rotation, pointerState);
 
             var broadcastAddress = IPAddress.Parse(BroadcastAddress);
-            var endPoint = new IPEndPoint(broadcastAddress, _broadcastPort);
+            var endPoint = new IPEndPoint(broadcastAddress, NetworkConsts.BROADCAST_PORT);
             
             try
             {

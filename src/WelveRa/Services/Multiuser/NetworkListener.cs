@@ -134,8 +134,8 @@ namespace WelveRa.Services.Multiuser
                     string headerRead = Encoding.ASCII.GetString(dataBytes, 0, _headerString.Length);
                     if (headerRead == _headerString)
                     {
-                        var timestampBytes = new byte[4];
-                        Array.Copy(dataBytes, _headerString.Length, timestampBytes, 0, 4);
+                        var timestampBytes = new byte[NetUtility.IntLength];
+                        Array.Copy(dataBytes, _headerString.Length, timestampBytes, 0, NetUtility.IntLength);
 
                         if (BitConverter.IsLittleEndian)
                         {
@@ -145,7 +145,7 @@ namespace WelveRa.Services.Multiuser
                         string senderIp = endPoint.Address.ToString();
                         int timestamp = BitConverter.ToInt32(timestampBytes, 0);
 
-                        int offset = _headerString.Length + 4;
+                        int offset = _headerString.Length + NetUtility.IntLength;
 
                         // Sender device name
                         string deviceName = NetUtility.ParseString(dataBytes, offset);
@@ -154,7 +154,7 @@ namespace WelveRa.Services.Multiuser
                             continue;
                         }
 
-                        offset += 32;
+                        offset += NetUtility.MaxStringLength;
 
                         // Case name
                         string caseName = NetUtility.ParseString(dataBytes, offset);
@@ -163,7 +163,7 @@ namespace WelveRa.Services.Multiuser
                         {
                             string keyName = senderIp + ":" + timestamp + "-" + deviceName;
 
-                            if (caseName.Equals("Disconnect") && _avatarDataDict.ContainsKey(keyName))
+                            if (caseName.Equals(NetworkConsts.DISCONNECT_MESSAGE) && _avatarDataDict.ContainsKey(keyName))
                             {
                                 _avatarDataDict.Remove(keyName);
                                 continue;
@@ -174,22 +174,22 @@ namespace WelveRa.Services.Multiuser
                                 continue;
                             }
 
-                            offset += 32;
+                            offset += NetUtility.MaxStringLength;
 
                             // Username
                             string userName = NetUtility.ParseString(dataBytes, offset);
 
-                            offset += 32;
+                            offset += NetUtility.MaxStringLength;
 
                             // Position
                             Vector3 pos = NetUtility.ParseVector3(dataBytes, offset);
 
-                            offset += 12;
+                            offset += NetUtility.Vector3Length;
 
                             // Rotation
                             Quaternion rot = NetUtility.ParseQuaternion(dataBytes, offset);
 
-                            offset += 16;
+                            offset += NetUtility.QuaternionLength;
 
                             // Pointer State
                             bool pointerState = NetUtility.ParseBool(dataBytes, offset);
@@ -231,7 +231,7 @@ namespace WelveRa.Services.Multiuser
                     foreach (var container in containers)
                     {
                         DateTime lastTime = DateTime.FromFileTimeUtc(container.LastUpdatedTimestamp);
-                        if ((now - lastTime).TotalSeconds > 5)
+                        if ((now - lastTime).TotalSeconds > NetworkConsts.TIMEOUT_IN_SECONDS)
                         {
                             _avatarDataDict.Remove(container.Key);
                         }

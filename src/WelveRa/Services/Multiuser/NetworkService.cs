@@ -14,7 +14,7 @@ namespace WelveRa.Services.Multiuser
         public NetworkService()
         {
             _networkBroadcaster = new NetworkBroadcaster();
-            _networkListener = new NetworkListener(8888, "USMULTIDravazaApp");
+            _networkListener = new NetworkListener(NetworkConsts.BROADCAST_PORT, NetworkConsts.HEADER);
         }
 
         public void BroadcastMessage(string caseName, string userName, Vector3 position, Quaternion rotation, bool pointerState)
@@ -60,7 +60,7 @@ namespace WelveRa.Services.Multiuser
 
         public void BroadcastDisconnect()
         {
-            BroadcastMessage("Disconnect", string.Empty, Vector3.zero, Quaternion.identity, false);
+            BroadcastMessage(NetworkConsts.DISCONNECT_MESSAGE, string.Empty, Vector3.zero, Quaternion.identity, false);
         }
 
         public void AddLocalAvatar(GameObject prefab, Vector3 position, Quaternion rotation, string userName, ref Action<bool> onPointerChanged)

@@ -108,7 +108,7 @@ namespace WelveRa.UI.CategoryView
             _lastToken = accessControl.Token;
 
             // The guest account gets a login button in the top bar in place of the back button.
-            if (accessControl.Username == "guest.account@demo.example")
+            if (accessControl.Username == LoginView.GUEST_ACCOUNT)
             {
                 TopbarMenu.ShowAlternativeBackButton(_loginButtonSprite, OnLoginButtonClicked);
             }
