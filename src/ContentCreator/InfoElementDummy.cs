@@ -28,9 +28,7 @@ namespace ContentCreator {
         /// unchanged, so any rich-text markup arrives as typed.
         /// </summary>
         public InfoElement ToInfoElement() {
-            InfoElement infoElement = new InfoElement(GetHeader(), GetBody(), GetPosition(), GetRotation());
-
-            return infoElement;
+            return new InfoElement(GetHeader(), GetBody(), GetPosition(), GetRotation());
         }
     }
 }

@@ -17,9 +17,7 @@ namespace ContentCreator {
         /// later does not change it.
         /// </summary>
         public NavigationElement ToNavigationElement() {
-            NavigationElement navigationElement = new NavigationElement(GetPosition(), GetRotation());
-
-            return navigationElement;
+            return new NavigationElement(GetPosition(), GetRotation());
         }
     }
 }

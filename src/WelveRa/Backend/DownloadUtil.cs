@@ -34,12 +34,11 @@ namespace WelveRa.Backend {
         public static Sprite MakeSpriteFromStream(Stream stream) {
             Texture2D texture2d = MakeTexture2DFromStream(stream);
             // The pivot is the sprite's centre, and the rect covers the whole texture.
-            Sprite sprite = Sprite.Create(
+            return Sprite.Create(
                 texture2d,
                 new Rect(0, 0, texture2d.width, texture2d.height),
                 new Vector2(0.5f, 0.5f)
             );
-            return sprite;
         }
 
         public static Texture2D MakeTexture2DFromStream(Stream stream) {
@@ -68,8 +67,7 @@ namespace WelveRa.Backend {
                     result = reader.ReadToEnd();
                 }
 
-                var manifest = JsonUtility.FromJson<TM>(result);
-                jsonLoadedCallback.Invoke(manifest);
+                jsonLoadedCallback.Invoke(JsonUtility.FromJson<TM>(result));
             });
         }
 

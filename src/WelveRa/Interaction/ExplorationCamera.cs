@@ -125,13 +125,13 @@ namespace WelveRa.Interaction
             if ((center.x + xShift > xLockScreenWidth && center.x + xShift < Screen.width - xLockScreenWidth) ||
                 center.x <= xLockScreenWidth && xShift < 0 || center.x >= Screen.width - xLockScreenWidth && xShift > 0)
             {
-                _cameraTransform.transform.position += _cameraTransform.right * xShift;
+                _cameraTransform.position += _cameraTransform.right * xShift;
             }
 
             if ((center.y + yShift > yLockScreenHeight && center.y + yShift < Screen.height - yLockScreenHeight) ||
                 center.y <= yLockScreenHeight && yShift < 0 || center.y >= Screen.height - yLockScreenHeight && yShift > 0)
             {
-                _cameraTransform.transform.position += _cameraTransform.up * yShift;
+                _cameraTransform.position += _cameraTransform.up * yShift;
             }
 
             RecordPosition();
@@ -188,8 +188,7 @@ namespace WelveRa.Interaction
         public static float GetZoomScale()
         {
             // Can exceed 1 because the target may go past the range maximum; callers clamp it.
-            var zoomScale =  _targetDistance / _zoomRange.Max;
-            return zoomScale;
+            return _targetDistance / _zoomRange.Max;
         }
 
         public static void ResetToOrigin()

@@ -156,17 +156,15 @@ namespace WelveRa.Interaction
 
         private static bool IsBegun(Touch touch1, Touch touch2)
         {
-            var isBegun = touch1.phase == TouchPhase.Began && touch2.phase == TouchPhase.Began
+            return touch1.phase == TouchPhase.Began && touch2.phase == TouchPhase.Began
                           || (touch1.phase == TouchPhase.Stationary
                               && touch2.phase == TouchPhase.Began)
                           || (touch1.phase == TouchPhase.Moved && touch2.phase == TouchPhase.Began);
-            return isBegun;
         }
 
         private static Vector2 GetMidpoint(Touch touch1, Touch touch2)
         {
-            var midpoint = Vector2.Lerp(touch1.position, touch2.position, 0.5f);
-            return midpoint;
+            return Vector2.Lerp(touch1.position, touch2.position, 0.5f);
         }
 
         public void ResetCamera()

@@ -57,7 +57,7 @@ namespace WelveRa.Services
 		}
 		public void OnReceivedCategories(List<CategoryManifest> categories)
 		{
-			AccessCategoryManifests = (List<CategoryManifest>)categories;
+			AccessCategoryManifests = categories;
 			Debug.Log("Getting User Access Cases");
 			foreach (var category in AccessCategoryManifests)
 			{

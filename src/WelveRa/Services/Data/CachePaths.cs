@@ -28,8 +28,7 @@ namespace WelveRa.Services.Data {
             return GetCategoryDirectoryPath(category.GetManifest());
         }
 
-        public static string GetCategoryDirectoryPath(CategoryManifest category) {
-            var manifest = category;
+        public static string GetCategoryDirectoryPath(CategoryManifest manifest) {
             string categoryPath = Locations.GetCacheDirectory() + manifest.Path;
 
             System.IO.Directory.CreateDirectory(categoryPath);
@@ -42,17 +41,13 @@ namespace WelveRa.Services.Data {
 
             // Thumbnails for categories and cases share one file name, kept apart only by their
             // folders.
-            string thumbnailPath = Path.Combine(categoryDir, "Thumbnail.jpg");
-
-            return thumbnailPath;
+            return Path.Combine(categoryDir, "Thumbnail.jpg");
         }
 
         public static string GetThumbnailFilePath(ICase @case) {
             string caseDir = GetCaseDirectoryPath(@case);
 
-            string thumbnailPath = Path.Combine(caseDir, "Thumbnail.jpg");
-
-            return thumbnailPath;
+            return Path.Combine(caseDir, "Thumbnail.jpg");
         }
     }
 }

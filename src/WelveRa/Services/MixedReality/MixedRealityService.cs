@@ -23,9 +23,8 @@ namespace WelveRa.Services.MixedReality
 			_universalMarkerObject = UnityEngine.Object.FindObjectOfType<UniversalMarkerObject>();
 			_mixedRealityController = MixedRealityController.Instance;
 
-			var vuforiaAR = VuforiaARController.Instance;
 			// Tracking starts off once Vuforia is up; a mode setter must enable it explicitly.
-			vuforiaAR.RegisterVuforiaStartedCallback(OnVuforiaStarted);
+			VuforiaARController.Instance.RegisterVuforiaStartedCallback(OnVuforiaStarted);
 		}
 
 		private void OnVuforiaStarted()
@@ -40,9 +39,7 @@ namespace WelveRa.Services.MixedReality
 
 		public Transform GetCameraTransform()
 		{
-			var cameraTransform = VuforiaManager.Instance.ARCameraTransform;
-
-			return cameraTransform;
+			return VuforiaManager.Instance.ARCameraTransform;
 		}
 
 		public bool IsTracking()

@@ -213,8 +213,7 @@ namespace WelveRa.Services.MixedReality
 
 		private void OnTrackingFoundProgress(float progress)
 		{
-			var newScale = new Vector3(1f, progress, 1f);
-			_universalMarker.transform.localScale = newScale;
+			_universalMarker.transform.localScale = new Vector3(1f, progress, 1f);
 		}
 
 		public void OnTrackingLost()

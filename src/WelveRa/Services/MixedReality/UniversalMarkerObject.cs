@@ -133,14 +133,13 @@ namespace WelveRa.Services.MixedReality
 
 			// The main model is not parented to the marker; the geo model is.
 			_activeCaseModel = Instantiate(model, Vector3.zero, Quaternion.identity) as GameObject;
-			_modelScaler = _activeCaseModel.gameObject.AddComponent<ModelScaler>();
+			_modelScaler = _activeCaseModel.AddComponent<ModelScaler>();
 			// E.g. case scale 100 gives model scale 0.01; the scaler stays off until enabled
 			// elsewhere.
 			_modelScaler.Scale = 1f / _activeCase.Scale;
 			_modelScaler.enabled = false;
 
-			var zoomLimitRange = _activeCase.ZoomRange;
-			ExplorationCamera.SetZoomRange(zoomLimitRange);
+			ExplorationCamera.SetZoomRange(_activeCase.ZoomRange);
 
 			SetCameraFromModel();
 			
@@ -249,23 +248,19 @@ namespace WelveRa.Services.MixedReality
 				return SCALING_RATIO;
 			}
 
-			float ratio = SCALING_RATIO;
-
-			return ratio;
+			return SCALING_RATIO;
 		}
 
 		public bool RequestCase(out ICase @case)
 		{
 			@case = _activeCase;
-			var isCase = _activeCase != null;
-			return isCase;
+			return _activeCase != null;
 		}
 
 		public bool RequestActiveModel(out GameObject activeModel)
 		{
 			activeModel = _activeCaseModel;
-			bool isModel = _activeCaseModel != null;
-			return isModel;
+			return _activeCaseModel != null;
 		}
 
 		public void SetOnTrackingCallback(Action<bool> callback)

@@ -43,7 +43,7 @@ namespace WelveRa.Services.Multiuser
 
         private void SetPointerEndScale()
         {
-            _pointerEnd.transform.localScale = Vector3.one * 0.1f;
+            _pointerEnd.localScale = Vector3.one * 0.1f;
         }
 
         private void UpdateLineState(bool isEnabled)
@@ -107,15 +107,14 @@ namespace WelveRa.Services.Multiuser
 
         private Vector3 GetLerpedValue(Vector3 targetPosition)
         {
-            var vector = Vector3.Lerp(_lineRenderer.GetPosition(1), targetPosition, Time.deltaTime * 6);
-            return vector;      
+            return Vector3.Lerp(_lineRenderer.GetPosition(1), targetPosition, Time.deltaTime * 6);
         }
 
         private void SetLineEndPoint(Vector3 position)
         {
             var lerpedPosition = GetLerpedValue(position);
             _lineRenderer.SetPosition(1, lerpedPosition);
-            _pointerEnd.transform.position = lerpedPosition;
+            _pointerEnd.position = lerpedPosition;
         }
 
         private void SetLineStartingPoint()
@@ -132,7 +131,7 @@ namespace WelveRa.Services.Multiuser
         private void DisableLine()
         {
             _lineRenderer.enabled = false;
-            _pointerEnd.transform.localPosition = Vector3.zero;
+            _pointerEnd.localPosition = Vector3.zero;
             _pointerEnd.gameObject.SetActive(false);
         }
     }

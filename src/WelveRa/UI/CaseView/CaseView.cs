@@ -340,9 +340,7 @@ namespace WelveRa.UI.CaseView
 
         private ExplorationView.ExplorationView GetExplorationView()
         {
-            ExplorationView.ExplorationView explorationView =
-                transform.root.GetComponentInChildren<ExplorationView.ExplorationView>(true);
-            return explorationView;
+            return transform.root.GetComponentInChildren<ExplorationView.ExplorationView>(true);
         }
 
         /// <summary>

@@ -81,7 +81,7 @@ namespace WelveRa.UI.CategoryView
                     _userInterface.ReturnToLoginScreen(true, "Unknown app error." + errorMessage.Error);
                     Debug.LogError("Unknown app error when trying to login.");
                     break;
-                case ErrorMessage.ErrorType.ConnectionFailed when errorMessage.Type == ErrorMessage.ErrorType.ConnectionFailed:
+                case ErrorMessage.ErrorType.ConnectionFailed:
                     _userInterface.ReturnToLoginScreen(true,"No internet connection detected.\nPlease connect to the internet.");
                     Debug.Log(errorMessage.Type);
                     break;

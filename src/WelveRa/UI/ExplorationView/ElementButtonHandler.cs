@@ -81,10 +81,7 @@ namespace WelveRa.UI.ExplorationView
         private Range CalculateScaledZoomRange()
         {
             var zoomRange = _activeCase.ZoomRange;
-            var scaledZoomRange =
-                new Range(zoomRange.Min * _universalMarker.localScale.y, zoomRange.Max * _universalMarker.localScale.y);
-
-            return scaledZoomRange;
+            return new Range(zoomRange.Min * _universalMarker.localScale.y, zoomRange.Max * _universalMarker.localScale.y);
         }
 
         public override void Hide()
@@ -113,14 +110,11 @@ namespace WelveRa.UI.ExplorationView
             if (caseElements == null)
                 return;
 
-            var equirectangularElements = caseElements.EquirectangularElements;
-            SpawnEquirectangularIcons(equirectangularElements);
+            SpawnEquirectangularIcons(caseElements.EquirectangularElements);
 
-            var infoElements = caseElements.InfoElements;
-            SpawnInfoIcons(infoElements);
+            SpawnInfoIcons(caseElements.InfoElements);
 
-            var navigationElements = caseElements.NavigationElements;
-            SpawnNavigationIcons(navigationElements);
+            SpawnNavigationIcons(caseElements.NavigationElements);
         }
 
         /// <summary>
@@ -130,8 +124,7 @@ namespace WelveRa.UI.ExplorationView
         private void CalculateAndSetElementButtonWorldPosition(ICaseElement caseElement,
             ElementButtonBase button)
         {
-            var positionIn3DWorld = caseElement.GetPosition();
-            button.SetWorldPosition(positionIn3DWorld);
+            button.SetWorldPosition(caseElement.GetPosition());
         }
 
         private void SpawnEquirectangularIcons(

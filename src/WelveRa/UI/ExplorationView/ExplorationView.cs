@@ -151,8 +151,7 @@ namespace WelveRa.UI.ExplorationView
             Show();
 
             InitialiseGeoMenu(_activeCase);
-            var layers = _activeCase.Layers;
-            InitialiseLayersMenu(layers);
+            InitialiseLayersMenu(_activeCase.Layers);
 
             var dataService = ServiceLocator.GetDataService();
             dataService.GetCaseAssetContent(_activeCase, _ => { }, OnCaseDataReady);
@@ -203,8 +202,7 @@ namespace WelveRa.UI.ExplorationView
 
         public void ShowARMarkerSendPopup()
         {
-            var manifest = _activeCase.GetManifest();
-            _markerEmailPrompt.ShowMarkerPromptFor(manifest);
+            _markerEmailPrompt.ShowMarkerPromptFor(_activeCase.GetManifest());
         }
 
         private void SetMarkerHintVisible(bool visible)

@@ -78,8 +78,7 @@ namespace WelveRa.Services.Data.Async
                 {
                     try
                     {
-                        var manifest = ConvertFromWww(localFile);
-                        results.Add(manifest);
+                        results.Add(ConvertFromWww(localFile));
                     }
                     catch (Exception e)
                     {
