@@ -94,7 +94,7 @@ namespace WelveRa.Services.Multiuser
             _localAvatar.SetClient(_caseName, userName, ref onPointerChanged);
         }    
         
-        public void ResetVisualiser()
+        public void ResetVisualizer()
         {
             var camTransform = ServiceLocator.GetMixedRealityService().GetCameraTransform();
             if (camTransform == null)

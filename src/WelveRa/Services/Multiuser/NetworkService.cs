@@ -53,7 +53,7 @@ namespace WelveRa.Services.Multiuser
 
             if (_avatarVisualizer == null) { return; }
 
-            _avatarVisualizer.ResetVisualiser();
+            _avatarVisualizer.ResetVisualizer();
             _avatarVisualizer = null;
             
         }

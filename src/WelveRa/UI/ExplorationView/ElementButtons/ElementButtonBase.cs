@@ -41,7 +41,7 @@ namespace WelveRa.UI.ExplorationView.ElementButtons
             return _worldPosition;
         }
 
-        protected void UpdateTransform(ICaseElement caseElement)
+        protected void UpdateName(ICaseElement caseElement)
         {
             name = $"Button_{caseElement.GetType().Name}";
         }

@@ -17,7 +17,7 @@ namespace WelveRa.UI.ExplorationView.ElementButtons
         {
             _equirectangularElement = equirectangularElement;
             _onEquirectangularButtonClicked = onEquirectangularButtonClicked;
-            UpdateTransform(equirectangularElement);
+            UpdateName(equirectangularElement);
         }
 
         protected override void OnButtonClicked()

@@ -17,7 +17,7 @@ namespace WelveRa.UI.ExplorationView.ElementButtons
         {
             _infoElement = infoElement;
             _onInfoButtonClicked = onInfoButtonClicked;
-            UpdateTransform(infoElement);
+            UpdateName(infoElement);
         }
 
         protected override void OnButtonClicked()

@@ -17,7 +17,7 @@ namespace WelveRa.UI.ExplorationView.ElementButtons
         {
             _navigationElement = navigationLocation;
             _onNavigationButtonClicked = onNavigationButtonClicked;
-            UpdateTransform(_navigationElement);
+            UpdateName(_navigationElement);
         }
 
         protected override void OnButtonClicked()
