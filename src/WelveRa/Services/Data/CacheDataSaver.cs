@@ -71,12 +71,12 @@ namespace WelveRa.Services.Data
 
             //Delete the current case to overwrite with the new one.
             var caseDir = CachePaths.GetCaseDirectoryPath(@case);
-            // Throws if no directory exists for the case, so a first-time add relies on the
-            // directory already being there.
+            // GetCaseDirectoryPath has just created the folder, so the delete finds it also on a
+            // first-time add.
             Directory.Delete(caseDir, true);
 
-            // The manifest is written after the directory delete, into a location the save must
-            // recreate or already expect.
+            // The manifest is written after the directory delete; the save creates the folder
+            // again.
             ManifestDiskLoader.SaveManifestToDisk(@case);
             SaveThumbnailToDisk(@case);
             // Marked cached only after manifest and thumbnail were written; an exception above
@@ -251,8 +251,8 @@ namespace WelveRa.Services.Data
 
         public static void DeleteAllCasesInCategory(CategoryManifest categoryManifest)
         {
-            // Concatenated without a separator, and, unlike the other deletes, no existence check,
-            // so a missing folder throws past the IOException catch.
+            // Unlike the other deletes there is no existence check; a missing folder throws a
+            // DirectoryNotFoundException, which the IOException catch logs.
             var path = CachePaths.GetCategoryDirectoryPath(categoryManifest) + Locations.CasesDirectory;
             
             try

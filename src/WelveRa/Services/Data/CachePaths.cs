@@ -13,8 +13,8 @@ namespace WelveRa.Services.Data {
         }
 
         public static string GetCaseDirectoryPath(CaseManifest manifest) {
-            // Plain concatenation, not Path.Combine, so manifest.Path must carry its own leading
-            // separator or the folder name fuses with the cache root.
+            // Plain concatenation, not Path.Combine: the cache directory ends in a separator and
+            // manifest.Path is relative to it.
             string casePath = Locations.GetCacheDirectory() + manifest.Path;
 
             // CreateDirectory does nothing if the folder exists, so repeated calls are harmless,
